@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Windows.Forms;
 using LanlaZa.MiraVia.Integration.Server.Core;
 using LanlaZa.MiraVia.Integration.Server.Infrastructure;
 using LanlaZa.MiraVia.Integration.Server.TrayIcon.Core;

@@ -2,7 +2,9 @@ using System.IO.MemoryMappedFiles;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text.Json;
+using System.Windows.Forms;
 using Autofac;
+using Autofac.Core;
 using PelbenoAPI.BL;
 using PelbenoAPI.BL.Impl;
 using LanlaZa.MiraVia.Integration.Server.TrayIcon.Core;
@@ -83,7 +85,6 @@ internal static class Program
         PrinterConfigurationsWindowFactory configurationsWindowFactory = new(logger, pelbenoAPI, preformServer, configEditorfactory);
 
         // Setup windows app.
-        Application.SetHighDpiMode(HighDpiMode.SystemAware);
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
 

@@ -41,7 +41,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Core
 
             // The 3000 ms timeout is written as a literal here, so changing
             // Constants.BALLOON_TIP_TIMEOUT does not affect it.
-            _notifyIcon.ShowBalloonTip(3000, title, text, icon);
+            _notifyIcon.ShowBalloonTip(3000, title, text, (ToolTipIcon)icon);
         }
     }
 }

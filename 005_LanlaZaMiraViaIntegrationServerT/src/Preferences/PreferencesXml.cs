@@ -156,10 +156,10 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                 // failing.
                 var raftType = supportDataXml.RaftType.ToUpper() switch
                 {
-                    "FULL_RAFT" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.Full,
-                    "MINI_RAFT" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.Mini,
-                    "NONE" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.NoRaft,
-                    _ => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.Full,
+                    "FULL_RAFT" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.FullRaft,
+                    "MINI_RAFT" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.MiniRaft,
+                    "NONE" => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.None,
+                    _ => LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.FullRaft,
                 };
 
                 // Raft height is forced to 0 when there is no orientation or no raft, so a stored
@@ -167,7 +167,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                 supportData = new SupportData(
                     raftType,
                     supportDataXml.RaftLabel,
-                    modelOrienation == ModelOrientation.None || raftType == LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.NoRaft ? 0 : supportDataXml.RaftHeight,
+                    modelOrienation == ModelOrientation.None || raftType == LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.None ? 0 : supportDataXml.RaftHeight,
                     supportDataXml.BreakawaySupports,
                     supportDataXml.Density,
                     supportDataXml.TouchpointSize,
@@ -187,7 +187,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                 basePreset.PrintSetting,
                 orientation,
                 supportData,
-                isPreset: true,
+                isLocked: true,
                 isDefault: false,
                 basePreset.Name
             );

@@ -17,7 +17,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Printing;
 /// Then it runs the wrapped command.
 /// </summary>
 class DebugPrintCommand
-    : Infrastructure.Printing.ABasePrintCommand
+    : ABasePrintCommand
 {
     /// <summary>
     /// The Logger object

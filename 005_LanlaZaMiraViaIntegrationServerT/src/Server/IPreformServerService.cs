@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 
-using LanlaZa.MiraVia.Integration.Server.Bll;
 using LanlaZa.MiraVia.Integration.Server.Interfaces;
 
 namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Server

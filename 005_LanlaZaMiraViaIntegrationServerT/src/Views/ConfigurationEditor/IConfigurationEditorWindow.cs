@@ -62,7 +62,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor
         /// </summary>
         /// <param name="element">Element that needs to be highlighted.</param>
         /// <param name="message">Message that explains why it's failing.</param>
-        void SetElementInvalidValue(InvalidTargetElement element, string message);
+        void SetElementInvalidValue(InvalidTargetElement element, string? message = null);
 
         /// <summary>
         /// Loads an already fully-specified <paramref name="configuration"/> into the creator window.

@@ -199,9 +199,9 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
                 _window.IsShowCustomOrientation(_orientation == ModelOrientation.Custom);
 
                 // Height above raft only applies when the model gets reoriented and the raft is
-                // not manual; RaftTypeIndex applies the same rule, so either change can show or
+                // not None; RaftTypeIndex applies the same rule, so either change can show or
                 // hide the field.
-                _window.IsShowHeightAboveRaft(_orientation != ModelOrientation.LeaveAsIs && _raftType != RaftType.Manual);
+                _window.IsShowHeightAboveRaft(_orientation != ModelOrientation.None && _raftType != RaftType.None);
             }
         }
 
@@ -248,9 +248,9 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
                 _window.SetElementInvalidValue(InvalidTargetElement.RaftType);
 
                 _raftType = (RaftType)value;
-                _window.IsEnableRaftLabel(_raftType == RaftType.LabelRaft);
+                _window.IsEnableRaftLabel(_raftType == RaftType.FullRaft);
 
-                _window.IsShowHeightAboveRaft(_orientation != ModelOrientation.LeaveAsIs && _raftType != RaftType.Manual);
+                _window.IsShowHeightAboveRaft(_orientation != ModelOrientation.None && _raftType != RaftType.None);
             }
         }
 
@@ -469,9 +469,9 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 
             SupportData? supportData = null;
             if(IsGenerateSupports) {
-                // Height above raft is sent as 0 when the orientation is LeaveAsIs, since it does
+                // Height above raft is sent as 0 when the orientation is None, since it does
                 // not apply there.
-                supportData = new SupportData(_raftType, IsRaftLabelEnabled, _orientation != ModelOrientation.LeaveAsIs ? _heightAboveRaft : 0, IsBreakawaySupportsEnabled, _density, _touchpointSize, IsInternalSupportsEnabled, false);
+                supportData = new SupportData(_raftType, IsRaftLabelEnabled, _orientation != ModelOrientation.None ? _heightAboveRaft : 0, IsBreakawaySupportsEnabled, _density, _touchpointSize, IsInternalSupportsEnabled, false);
             }
 
             PrinterDropdownValues dropdownValues = _window.GetDropdownValues();
@@ -489,7 +489,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             }
 
             PrinterConfiguration printerConfiguration = new PrinterConfiguration(dropdownValues.sourceApplication, dropdownValues.printer, dropdownValues.material, dropdownValues.template, 
-                layerThickness, dropdownValues.printSetting, new Orientation(_orientation, _customOrientation), supportData, false, IsDefault, ProfileName);
+                layerThickness, dropdownValues.printSetting, new PrinterConfigurations.Orientation(_orientation, _customOrientation), supportData, false, IsDefault, ProfileName);
 
             // The parent gets the id of the edited configuration, or null when a new one is being
             // created.
@@ -556,7 +556,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             bool isValid = true;
 
             // Height above raft is only checked when the field is visible and actually used.
-            if (IsGenerateSupports && _orientation != ModelOrientation.LeaveAsIs && _raftType != RaftType.Manual) {
+            if (IsGenerateSupports && _orientation != ModelOrientation.None && _raftType != RaftType.None) {
                 if (!double.TryParse(HeightAboveRaft, out double heightAboveRaft) || heightAboveRaft < 0 || heightAboveRaft > 10) {
                     isValid = false;
                     SetInvalid(InvalidTargetElement.HeightAboveRaft);

@@ -40,9 +40,9 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
     private static readonly Dictionary<PreFormAction, string> _preformActionDescriptions = new()
     {
-        [PreFormAction.OpenModelInPreform] = "Open model in PreForm",
-        [PreFormAction.PrintModel] = "Print model",
-        [PreFormAction.OpenModelInPreformAndPrint] = "Open model in PreForm and print"
+        [PreFormAction.OpenPreform] = "Open model in PreForm",
+        [PreFormAction.PrintFile] = "Print model",
+        [PreFormAction.OpenAndPrint] = "Open model in PreForm and print"
     };
 
     /// <summary>

@@ -64,13 +64,13 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 			printFile = false;
 			switch (preFormAction)
 			{
-				case PreFormAction.Open:
+				case PreFormAction.OpenPreform:
 				{
 					openPreform = true;
 					break;
 				}
 
-				case PreFormAction.Print:
+				case PreFormAction.PrintFile:
 				{
 					printFile = true;
 					break;
@@ -148,7 +148,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 
 			// Open and OpenAndPrint still run with no printer; only a pure Print request is
 			// refused.
-			if (preformAction == PreFormAction.Print && string.IsNullOrWhiteSpace(printer))
+			if (preformAction == PreFormAction.PrintFile && string.IsNullOrWhiteSpace(printer))
 			{
 				logger.WriteLog("Only printing requested but printer is null.");
 				tooltip.Show("Unable to print", "No printer was provided, and only printing was requested.", TooltipIcon.Warning);
@@ -197,7 +197,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 				var models = new List<Model>();
 				foreach (var modelPath in modelPaths)
 				{
-					models.Add(await localApi.ImportModelAsync(modelPath, ModelRepariBehaviour.KeepStructure, orientation));
+					models.Add(await localApi.ImportModelAsync(modelPath, ModelRepariBehaviour.IGNORE, orientation));
 				}
 
 				var responseScene = await localApi.UpdateSceneAsync(sceneSettings);
@@ -260,7 +260,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 
 			// Prefers the launcher, then PreForm.exe, in the registered install folder; an install
 			// folder missing both returns false without trying the file association.
-			if (RegistryUtils.TryGetValue(RegistryBaseKey.LocalMachine, @"SOFTWARE\WOW6432Node\Pelbeno\PreForm", "InstallFolder", out var installFolder))
+			if (RegistryUtils.TryGetValue(RegistryBaseKey.LocalMachine, @"SOFTWARE\WOW6432Node\Pelbeno\PreForm", "InstallFolder", out string? installFolder))
 			{
 				const string prelauncher = @"\PreFormLauncher.exe";
 				const string preform = @"\PreForm.exe";
@@ -291,7 +291,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 
 			// Falls back to the open command for .form files; the program path is the first quoted
 			// part, for example "C:\x\PreForm.exe" "%1" gives C:\x\PreForm.exe.
-			if (RegistryUtils.TryGetValue(RegistryBaseKey.ClassesRoot, @"\formFile\shell\open\command", "", out var commandLine))
+			if (RegistryUtils.TryGetValue(RegistryBaseKey.ClassesRoot, @"\formFile\shell\open\command", "", out string? commandLine))
 			{
 				var splitStr = commandLine.Split('\"');
 				if (splitStr.Length <= 1)

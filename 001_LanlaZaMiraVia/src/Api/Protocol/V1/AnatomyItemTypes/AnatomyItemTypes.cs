@@ -25,14 +25,15 @@ public static partial class AnatomyItemTypesReflection {
   static AnatomyItemTypesReflection() {
     byte[] descriptorData = global::System.Convert.FromBase64String(
         string.Concat(
-          "ChpBbmF0b215SXRlbVR5cGVzLnByb3RvEh1UaHJlZVNoYXBlLkNBTGFpci5B",
-          "cGkuUHJvdG9jb2wuVjEaElByaW1pdGl2ZXMucHJvdG8iQwoWTmVlZGVkQW5h",
-          "dG9teUl0ZW1EYXRhEhMKC01hcmdpbkxpbmUYASABKAgSHAoUVG9vdGhBbmF0",
-          "b21pY2FsRGlyZWN0aW9ucxgCIAEoCCKAAQoPQW5hdG9teUl0ZW1EYXRhEjwK",
-          "Ck1hcmdpbkxpbmUYASABKAsyKC5UaHJlZVNoYXBlLkNBTGFpci5BcGkuUHJv",
-          "dG9jb2wuVjEuUG9seWxpbmUSTQoVVG9vdGhBbmF0b21pY2FsRGlyZWN0aW9u",
-          "cxgCIAEoCzIuLlRocmVlU2hhcGUuQ0FMYWlyLkFwaS5Qcm90b2NvbC5WMS5U",
-          "b290aEFuYXRvbWljYWxEaXJlY3Rpb25zYgZwcm90bzM="));
+          "ChZBbmF0b215SXRlbVR5cGVzLnByb3RvEh9MYW5sYVphLk1pcmFWaWEuQXBp",
+          "LlByb3RvY29sLlYxGhBQcmltaXRpdmVzLnByb3RvIk4KFU5lZWRlZEFuYXRv",
+          "bXlJdGVtRGF0YRISCgpNYXJnaW5MaW5lGAEgASgIEiEKGVRvb3RoQW5hdG9t",
+          "aWNhbERpcmVjdGlvbnMYAiABKAgirwEKD0FuYXRvbXlJdGVtRGF0YRI9CgpN",
+          "YXJnaW5MaW5lGAEgASgLMikuTGFubGFaYS5NaXJhVmlhLkFwaS5Qcm90b2Nv",
+          "bC5WMS5Qb2x5bGluZRJdChlUb290aEFuYXRvbWljYWxEaXJlY3Rpb25zGAIg",
+          "ASgLMjouTGFubGFaYS5NaXJhVmlhLkFwaS5Qcm90b2NvbC5WMS5Ub290aEFu",
+          "YXRvbWljYWxEaXJlY3Rpb25zQjOqAjBMYW5sYVphLk1pcmFWaWEuQXBpLlBy",
+          "b3RvY29sLlYxLkFuYXRvbXlJdGVtVHlwZXNiBnByb3RvMw=="));
     // The order of the type entries must match the message order in the descriptor.
     // NeededAnatomyItemData is index 0 and AnatomyItemData is index 1, which the Descriptor
     // properties read back by position.
