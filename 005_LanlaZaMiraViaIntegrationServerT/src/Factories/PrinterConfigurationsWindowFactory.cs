@@ -62,7 +62,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Factories
         {
             // Uses the static accessor, so no view or view model is created. The argument true
             // asks for locked configurations as well.
-            return PrinterConfigurationsViewModel.GetConfigurationsStatic(true);
+            return PrinterConfiguration.GetConfigurationsStatic(true);
         }
     }
 }

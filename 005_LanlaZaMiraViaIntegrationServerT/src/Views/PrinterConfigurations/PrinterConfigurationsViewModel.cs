@@ -130,52 +130,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
             _window.SetupColors(false);
         }
 
-        public static List<PrinterConfiguration> GetConfigurationsStatic(bool getLocked = true)
-        {
-            var serializerOptions = new JsonSerializerOptions
-            {
-                IncludeFields = true
-            };
-            var configurations = new List<PrinterConfiguration>();
-            var configurationJsons = RegistryUtils.ConfigurationJsons;
-
-            if (getLocked)
-            {
-                var lockedDefaults = RegistryUtils.DefaultLockedPresets;
-                // On a first run with no stored configurations and no locked-default record, every
-                // base preset starts as default; afterwards only names listed in the
-                // locked-default record are.
-                bool lockedDefaultsFirstTime = configurationJsons.Count == 0 && lockedDefaults.Count == 0;
-                var basePresets = XmlSettings.BasePresets;
-                foreach (var pres in basePresets)
-                {
-                    pres.IsDefault = lockedDefaultsFirstTime || lockedDefaults.Contains(pres.Name);
-                }
-                configurations.AddRange(basePresets);
-            }
-
-            foreach (var (Guid, Json) in configurationJsons)
-            {
-                var id = Guid;
-                var json = Json;
-                try
-                {
-                    var configuration = JsonSerializer.Deserialize<PrinterConfiguration>(json, serializerOptions);
-                    // Locked entries are skipped here because locked presets come only from the
-                    // base preset list, so a stored locked copy would otherwise appear twice.
-                    if (configuration != null && !configuration.IsLocked)
-                    {
-                        configuration.Id = id;
-                        configurations.Add(configuration);
-                    }
-                }
-                catch (Exception)
-                {
-                    // Ignored
-                }
-            }
-            return configurations;
-        }
+        /// <summary>
+        /// The loading stands in PrinterConfiguration, which Mono can load: this class's fields have
+        /// WPF types, which Mono can't, so the print job reads the configurations from there.
+        /// </summary>
+        public static List<PrinterConfiguration> GetConfigurationsStatic(bool getLocked = true) => PrinterConfiguration.GetConfigurationsStatic(getLocked);
 
         public List<PrinterConfiguration> GetConfigurations(bool getLocked = true)
         {
