@@ -39,11 +39,11 @@ namespace PriraVia.CommonCAD
                 string dllPath = Path.GetDirectoryName(typeof(CommonCADLog).Assembly.Location);
 
 
-                if (File.Exists(dllPath + "\\NLog.config"))
+                if (File.Exists(Path.Combine(dllPath, "NLog.config")))
                 {
                     // Loading the configuration replaces any configuration already set on
                     // LogManager for the whole process.
-                    LogManager.Configuration = new XmlLoggingConfiguration(dllPath + "\\NLog.config");
+                    LogManager.Configuration = new XmlLoggingConfiguration(Path.Combine(dllPath, "NLog.config"));
                     LogManager.ThrowConfigExceptions = true;
                 }
                 else
@@ -66,7 +66,7 @@ namespace PriraVia.CommonCAD
 
                     // No existence check here, so a missing file raises and the outer catch leaves
                     // logging unconfigured.
-                    LogManager.Configuration = new XmlLoggingConfiguration(dllPath1 + "\\NLog.config");
+                    LogManager.Configuration = new XmlLoggingConfiguration(Path.Combine(dllPath1, "NLog.config"));
                     LogManager.ThrowConfigExceptions = true;
                 }
                 LoggingConfiguration config = LogManager.Configuration;

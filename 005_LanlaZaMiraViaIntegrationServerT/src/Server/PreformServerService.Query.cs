@@ -1,5 +1,7 @@
 namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Server;
 
+using System.Diagnostics;
+using System.Net.Sockets;
 using PelbenoAPI.BL;
 
 public partial class PreformServerService
@@ -34,5 +36,26 @@ public partial class PreformServerService
         printers = devices?.DeviceList;
         printerTypes = types?.PrinterTypesList;
         return printers != null;
+    }
+
+    /// <summary>
+    /// Waits, at most PREFORM_SETUP_WAIT_MS, until a server just started accepts connections on its
+    /// port, so that the query asked right after the start is not refused while it starts up.
+    /// </summary>
+    private static void WaitUntilListening(Process server, ushort port)
+    {
+        var stopwatch = Stopwatch.StartNew();
+        while (stopwatch.ElapsedMilliseconds < PREFORM_SETUP_WAIT_MS && !server.HasExited)
+        {
+            try
+            {
+                using var client = new TcpClient("localhost", port);
+                return;
+            }
+            catch (SocketException)
+            {
+                Thread.Sleep(100);
+            }
+        }
     }
 }

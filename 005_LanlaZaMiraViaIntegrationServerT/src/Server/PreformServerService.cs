@@ -28,7 +28,7 @@ public partial class PreformServerService : IPreformServerService, IQueryPrinter
     {
         try
         {
-            var preformServerExe = Path.Join(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Pelbeno\\PreFormServer\\PreFormServer.exe");
+            var preformServerExe = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Pelbeno", "PreFormServer", "PreFormServer.exe");
             if (!File.Exists(preformServerExe))
             {
                 _logger.WriteLog("Error: Couldn't find the preform server at: " + preformServerExe);
@@ -54,6 +54,7 @@ public partial class PreformServerService : IPreformServerService, IQueryPrinter
                 return false;
             }
 
+            WaitUntilListening(preformServer, serverPort);
             _logger.WriteLog("Started preform server process.");
             return true;
         }

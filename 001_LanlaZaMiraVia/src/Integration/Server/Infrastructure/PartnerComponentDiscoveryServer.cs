@@ -17,7 +17,8 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 		{
 			return Task.Run(async () =>
 			{
-				var udpClient = new UdpClient
+				// Closed when the loop ends, so a server started again can bind the port.
+				using var udpClient = new UdpClient
 				{
 					ExclusiveAddressUse = false,
 					EnableBroadcast = true,

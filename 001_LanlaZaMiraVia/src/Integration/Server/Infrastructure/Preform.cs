@@ -262,10 +262,10 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 			// folder missing both returns false without trying the file association.
 			if (RegistryUtils.TryGetValue(RegistryBaseKey.LocalMachine, @"SOFTWARE\WOW6432Node\Pelbeno\PreForm", "InstallFolder", out string? installFolder))
 			{
-				const string prelauncher = @"\PreFormLauncher.exe";
-				const string preform = @"\PreForm.exe";
+				const string prelauncher = "PreFormLauncher.exe";
+				const string preform = "PreForm.exe";
 				{
-					var fileName = $@"{installFolder}{prelauncher}";
+					var fileName = Path.Combine(installFolder, prelauncher);
 					processStartInfo.FileName = fileName;
 					if (File.Exists(processStartInfo.FileName))
 					{
@@ -275,7 +275,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 					}
 				}
 				{
-					var fileName = $@"{installFolder}{preform}";
+					var fileName = Path.Combine(installFolder, preform);
 					processStartInfo.FileName = fileName;
 					if (!File.Exists(processStartInfo.FileName))
 					{
