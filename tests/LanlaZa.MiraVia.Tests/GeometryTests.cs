@@ -27,16 +27,25 @@ public class GeometryTests
         Assert.Equal(source.Length(), turned.Length(), 9);
     }
 
+    /// <summary>
+    /// Arch models turn their mount direction to -Z and other models to +Z. A splint is turned
+    /// towards the Z part of a direction tilted from +Z by its angle plus 15 degrees (up to 90) or
+    /// by 150 less its angle (above 90), so a splint at 80 degrees ends up facing -Z.
+    /// </summary>
     [Theory]
-    [InlineData("ArchModel", -1)]
-    [InlineData("Crown", 1)]
-    public void RotatedModel_TurnsTheMountDirectionToZ(string indication, double expectedZ)
+    [InlineData("ArchModel", 37, -1)]
+    [InlineData("Crown", 37, 1)]
+    [InlineData("Splint", 30, 1)]
+    [InlineData("Splint", 80, -1)]
+    [InlineData("Splint", 120, 1)]
+    public void RotatedModel_TurnsTheMountDirectionAlongZ(string indication, double degreesFromZ, double expectedZ)
     {
         var builder = new ContainerBuilder();
         builder.RegisterModule<ServerModule>();
         using var scope = builder.Build().BeginLifetimeScope();
-        var mountDirection = new DirectionVector { X = 0.6, Y = 0, Z = 0.8 };
-        var mesh = new Mesh { Vertices = { new Point3d(), new Point3d { X = 0.6, Y = 0, Z = 0.8 } } };
+        var radians = degreesFromZ * Math.PI / 180;
+        var mountDirection = new DirectionVector { X = Math.Sin(radians), Y = 0, Z = Math.Cos(radians) };
+        var mesh = new Mesh { Vertices = { new Point3d(), new Point3d { X = mountDirection.X, Y = 0, Z = mountDirection.Z } } };
 
         IModel model = new StlModel(mesh, mountDirection, scope.Resolve<IPrinterFacade>()) { IndicationType = indication };
         var rotated = (StlModel)model.RotatedModel;

@@ -130,7 +130,7 @@ public sealed class GrpcJobsTests : IDisposable
         try
         {
             Assert.True(_program.PreformServer.TrySetupPreformApi(out var printers, out var settings, out _));
-            Assert.Equal(3, printers.Count);
+            Assert.Equal(4, printers.Count);
             Assert.NotEmpty(settings);
         }
         finally

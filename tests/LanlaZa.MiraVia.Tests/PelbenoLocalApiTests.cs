@@ -31,8 +31,8 @@ public sealed class PelbenoLocalApiTests : IDisposable
         var devices = await _api.GetDevicesAsync();
         var types = await _api.ListMaterialsAsync();
 
-        Assert.Equal(3, devices.Count);
-        Assert.Equal(new[] { "Form3BPlus-Lab1", "Form4B-Lab2" }, devices.DeviceList.Where(d => d.IsOnline).Select(d => d.Id));
+        Assert.Equal(4, devices.Count);
+        Assert.Equal(new[] { "Form3BPlus-Lab1", "Form4B-Lab2", "Form3B-Lab3" }, devices.DeviceList.Where(d => d.IsOnline).Select(d => d.Id));
         var form3B = types.PrinterTypesList.Single(t => t.Label == "Form 3B/3B+");
         Assert.Contains("Form 3B+", form3B.SupportedProductNames);
         var settings = form3B.Materials.Single(m => m.Label == "Model V3").MaterialSettings.Select(s => s.SceneSettings).ToList();
@@ -122,6 +122,13 @@ public sealed class PelbenoLocalApiTests : IDisposable
     /// </summary>
     internal static string WriteCube(string folder, string name, double edge)
     {
+        var path = Path.Combine(folder, name);
+        Utils.SaveStl(Cube(edge), path);
+        return path;
+    }
+
+    internal static Mesh Cube(double edge)
+    {
         var mesh = new Mesh();
         for (var i = 0; i < 8; i++)
         {
@@ -134,8 +141,6 @@ public sealed class PelbenoLocalApiTests : IDisposable
             mesh.Facets.Add(new Facet { V0Idx = corners[f], V1Idx = corners[f + 1], V2Idx = corners[f + 2], Normal = new DirectionVector() });
         }
 
-        var path = Path.Combine(folder, name);
-        Utils.SaveStl(mesh, path);
-        return path;
+        return mesh;
     }
 }
