@@ -49,7 +49,7 @@ public sealed class PelbenoLocalApiTests : IDisposable
 
         Assert.True(byPassword.IsSuccessfullyLoggedIn);
         Assert.True(byToken.IsSuccessfullyLoggedIn);
-        Assert.Contains(_server.Lines, l => l.StartsWith("POST /logout/"));
+        _server.WaitForLine(l => l.StartsWith("POST /logout/"));
     }
 
     [Fact]

@@ -180,7 +180,15 @@ public sealed class PrintJobTests : IDisposable
     private List<JObject> Bodies(string call) =>
         _preform.Lines.Where(l => l.StartsWith(call + " ")).Select(l => JObject.Parse(l.Substring(call.Length + 1))).ToList();
 
-    private static string WaitForOpenedFile() => WaitFor(() => File.Exists(OpenedRecord) ? File.ReadAllText(OpenedRecord).Trim() : null);
+    /// <summary>
+    /// Waits until PreForm was opened and the stand-in's lines up to the export have arrived.
+    /// </summary>
+    private string WaitForOpenedFile()
+    {
+        var opened = WaitFor(() => File.Exists(OpenedRecord) ? File.ReadAllText(OpenedRecord).Trim() : null);
+        _preform.WaitForLine(l => l.StartsWith("POST /scene/save-form/"));
+        return opened;
+    }
 
     private static T WaitFor<T>(Func<T?> probe)
     {

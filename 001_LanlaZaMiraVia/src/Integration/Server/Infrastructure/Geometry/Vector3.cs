@@ -42,7 +42,7 @@ public readonly struct Vector3
     }
 
     /// <summary>
-    /// A vector perpendicular to this one, built from the two components of largest size.
+    /// A vector perpendicular to this one; it is zero only for the zero vector.
     /// </summary>
     public Vector3 MakeOrthogonalVector() => Math.Abs(X) > Math.Abs(Z) ? new Vector3(-Y, X, 0) : new Vector3(0, -Z, Y);
 
