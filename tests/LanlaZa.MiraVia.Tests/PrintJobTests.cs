@@ -37,7 +37,7 @@ public sealed class PrintJobTests : IDisposable
         _program.Dispose();
         _preform.Dispose();
         _machineRegistry.Dispose();
-        _jobFolders.ForEach(f => Directory.Delete(f, true));
+        _jobFolders.Where(Directory.Exists).ToList().ForEach(f => Directory.Delete(f, true));
     }
 
     [Fact]
@@ -170,7 +170,7 @@ public sealed class PrintJobTests : IDisposable
             responses.Add(call.ResponseStream.Current);
         }
 
-        _jobFolders.AddRange(responses.Select(r => Path.Combine(JobManager.JobDataPath, r.JobId)).Distinct().Where(Directory.Exists));
+        _jobFolders.AddRange(responses.Select(r => Path.Combine(JobManager.JobDataPath, r.JobId)).Distinct());
         return responses;
     }
 
