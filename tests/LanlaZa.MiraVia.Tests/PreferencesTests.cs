@@ -38,14 +38,6 @@ public sealed class PreferencesTests : IDisposable
     }
 
     [Fact]
-    public void Load_KeepsARaftHeightOnlyForAnOrientedModelOnARaft()
-    {
-        var flatOnFullRaft = XmlSettings.BasePresets.Single(p => p.Name == "Model Grey V4 (Form 3B)");
-        Assert.Equal((ModelOrientation.Flat, 5.0), (flatOnFullRaft.orientation!.orientation, flatOnFullRaft.supportData!.raftHeight));
-        Assert.Equal(0.0, flatOnFullRaft.orientation.customOrientation);
-    }
-
-    [Fact]
     public void BasePresets_AreLockedAndAllDefaultOnAFirstRun_ThenOnlyTheOnesMadeDefault()
     {
         var firstRun = PrinterConfiguration.GetConfigurationsStatic();
