@@ -185,7 +185,7 @@ public sealed class PrintJobTests : IDisposable
     /// </summary>
     private string WaitForOpenedFile()
     {
-        var opened = WaitFor(() => File.Exists(OpenedRecord) ? File.ReadAllText(OpenedRecord).Trim() : null);
+        var opened = WaitFor(() => File.Exists(OpenedRecord) && File.ReadAllText(OpenedRecord).Trim() is { Length: > 0 } line ? line : null);
         _preform.WaitForLine(l => l.StartsWith("POST /scene/save-form/"));
         return opened;
     }
