@@ -1,6 +1,7 @@
 // .NET 5+ members the code calls that neither net48 nor the Polyfill package has, in the call forms
 // the code uses (C# 14 extension members). Included in every project by Directory.Build.props.
 using System.Collections.ObjectModel;
+using System.Net;
 using System.Net.Sockets;
 
 namespace System.Collections.ObjectModel
@@ -40,11 +41,12 @@ namespace System.Net.Http
     internal static class HttpRequestExceptionPolyfill
     {
         /// <summary>
-        /// Under Mono a refused connection is an HttpRequestException around a SocketException.
+        /// A refused connection is an HttpRequestException around a SocketException under Mono,
+        /// and around a WebException with the ConnectFailure status on .NET Framework.
         /// </summary>
         extension(HttpRequestException exception)
         {
-            public HttpRequestError HttpRequestError => exception.InnerException is SocketException
+            public HttpRequestError HttpRequestError => exception.InnerException is SocketException or WebException { Status: WebExceptionStatus.ConnectFailure }
                 ? HttpRequestError.ConnectionError
                 : HttpRequestError.Unknown;
         }

@@ -1,3 +1,4 @@
+using System.Text.Json;
 using LanlaZa.MiraVia.Integration.Infrastructure.Core;
 using LanlaZa.MiraVia.Integration.Infrastructure.Printing;
 using LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences;
@@ -38,17 +39,23 @@ public sealed class PreferencesTests : IDisposable
     }
 
     [Fact]
-    public void BasePresets_AreLockedAndAllDefaultOnAFirstRun_ThenOnlyTheOnesMadeDefault()
+    public void BasePresets_AreLockedAndAllDefaultOnAFirstRun_UntilTheUserUnticksOne()
     {
         var firstRun = PrinterConfiguration.GetConfigurationsStatic();
 
         Assert.Equal(XmlSettings.BasePresets.Select(p => p.Name), firstRun.Select(c => c.Name));
         Assert.All(firstRun, c => Assert.True(c.IsLocked && c.IsDefault));
+        Assert.Equal(firstRun.Select(c => c.Name), RegistryUtils.DefaultLockedPresets);
 
-        Assert.True(RegistryUtils.TrySetLockedConfigurationDefault("Splint V1 (Form 4B)", true));
-        var later = PrinterConfiguration.GetConfigurationsStatic();
+        Assert.True(RegistryUtils.TrySetLockedConfigurationDefault("Splint V1 (Form 4B)", false));
+        var unticked = PrinterConfiguration.GetConfigurationsStatic();
+        var mine = new PrinterConfiguration("Model Builder Express", "Form 4B", "Grey V4", "custom", "0.1", "FAST", null, null,
+            isLocked: false, isDefault: true, "My profile");
+        RegistryUtils.TryAddConfigurationJson(JsonSerializer.Serialize(mine, new JsonSerializerOptions { IncludeFields = true }), Guid.NewGuid());
+        var withMine = PrinterConfiguration.GetConfigurationsStatic();
 
-        Assert.Equal(new[] { "Splint V1 (Form 4B)" }, later.Where(c => c.IsDefault).Select(c => c.Name));
-        Assert.Equal(4, later.Count);
+        Assert.Equal(new[] { "Splint V1 (Form 4B)" }, unticked.Where(c => !c.IsDefault).Select(c => c.Name));
+        Assert.Equal(unticked.Select(c => c.IsDefault), withMine.Where(c => c.IsLocked).Select(c => c.IsDefault));
+        Assert.Equal(5, withMine.Count);
     }
 }

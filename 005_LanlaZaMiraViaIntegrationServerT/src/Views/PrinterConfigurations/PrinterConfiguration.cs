@@ -306,10 +306,14 @@ public class PrinterConfiguration : INotifyPropertyChanged
         {
             var lockedDefaults = RegistryUtils.DefaultLockedPresets;
             // On a first run with no stored configurations and no locked-default record, every
-            // base preset starts as default; afterwards only names listed in the
-            // locked-default record are.
+            // base preset starts as default and their names become the locked-default record;
+            // afterwards only names listed in that record are.
             bool lockedDefaultsFirstTime = configurationJsons.Count == 0 && lockedDefaults.Count == 0;
             var basePresets = XmlSettings.BasePresets;
+            if (lockedDefaultsFirstTime)
+            {
+                RegistryUtils.DefaultLockedPresets = basePresets.Select(p => p.Name).ToList().AsReadOnly();
+            }
             foreach (var pres in basePresets)
             {
                 pres.IsDefault = lockedDefaultsFirstTime || lockedDefaults.Contains(pres.Name);
