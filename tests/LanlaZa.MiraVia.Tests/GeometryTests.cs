@@ -29,16 +29,16 @@ public class GeometryTests
 
     /// <summary>
     /// Arch models turn their mount direction to -Z and other models to +Z. A splint is turned
-    /// towards the Z part of a direction tilted from +Z by its angle plus 15 degrees (up to 90) or
-    /// by 150 less its angle (above 90), so a splint at 80 degrees ends up facing -Z.
+    /// towards +Z tilted about the X axis by its angle plus 15 degrees (up to 90) or by 150 less
+    /// its angle (above 90).
     /// </summary>
     [Theory]
-    [InlineData("ArchModel", 37, -1)]
-    [InlineData("Crown", 37, 1)]
-    [InlineData("Splint", 30, 1)]
-    [InlineData("Splint", 80, -1)]
-    [InlineData("Splint", 120, 1)]
-    public void RotatedModel_TurnsTheMountDirectionAlongZ(string indication, double degreesFromZ, double expectedZ)
+    [InlineData("ArchModel", 37, 180)]
+    [InlineData("Crown", 37, 0)]
+    [InlineData("Splint", 30, 45)]
+    [InlineData("Splint", 80, 95)]
+    [InlineData("Splint", 120, 30)]
+    public void RotatedModel_TurnsTheMountDirectionAlongZ(string indication, double degreesFromZ, double expectedTilt)
     {
         var builder = new ContainerBuilder();
         builder.RegisterModule<ServerModule>();
@@ -50,7 +50,8 @@ public class GeometryTests
         IModel model = new StlModel(mesh, mountDirection, scope.Resolve<IPrinterFacade>()) { IndicationType = indication };
         var rotated = (StlModel)model.RotatedModel;
 
-        AssertClose(new Vector3(0, 0, expectedZ), new Vector3(rotated.InfrastructureDependentModel.Vertices[1]));
+        var tilt = expectedTilt * Math.PI / 180;
+        AssertClose(new Vector3(0, -Math.Sin(tilt), Math.Cos(tilt)), new Vector3(rotated.InfrastructureDependentModel.Vertices[1]));
         Assert.Same(mountDirection, rotated.MountDirection);
     }
 
@@ -63,6 +64,7 @@ public class GeometryTests
             Facets = { new Facet { V0Idx = 2, V1Idx = 0, V2Idx = 1, Normal = new DirectionVector { Z = 1 } } },
         };
         var path = Path.GetTempFileName();
+        File.WriteAllBytes(path, new byte[500]);
 
         Utils.SaveStl(mesh, path);
 

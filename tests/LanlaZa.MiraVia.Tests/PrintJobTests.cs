@@ -1,3 +1,4 @@
+using Google.Protobuf;
 using Grpc.Core;
 using LanlaZa.MiraVia.Api.Protocol.V1;
 using LanlaZa.MiraVia.Integration.Infrastructure.Core;
@@ -130,6 +131,21 @@ public sealed class PrintJobTests : IDisposable
         var responses = await SendJob();
 
         Assert.Empty(responses);
+        Assert.Empty(_program.StartedJobs);
+    }
+
+    [Fact]
+    public async Task StartJob_WhenAMessageCantBeRead_AnswersAnErrorAndStartsNoJob()
+    {
+        var bytes = Marshallers.Create<byte[]>(b => b, b => b);
+        var method = new Method<byte[], byte[]>(MethodType.DuplexStreaming, MiraViaIntegration.Descriptor.FullName, "StartJob", bytes, bytes);
+        using var call = _program.Invoker.AsyncDuplexStreamingCall(method, null, new CallOptions());
+
+        await call.RequestStream.WriteAsync(new StartJobRequest { Key = "model", JobData = Job("Form3B", IndicationType.ArchModel, "Grey V4", 1, 16) }.ToByteArray());
+        await call.RequestStream.WriteAsync([0xFF]);
+        await call.RequestStream.CompleteAsync();
+
+        await Assert.ThrowsAsync<RpcException>(() => call.ResponseStream.MoveNext());
         Assert.Empty(_program.StartedJobs);
     }
 

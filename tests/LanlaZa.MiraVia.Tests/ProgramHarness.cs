@@ -60,6 +60,8 @@ public sealed class ProgramHarness : IDisposable
 
     public MiraViaIntegration.MiraViaIntegrationClient Client => new(_channel);
 
+    public CallInvoker Invoker => new DefaultCallInvoker(_channel);
+
     public Api.Protocol.MiraViaMajorVersionCheck.MiraViaMajorVersionCheckClient VersionClient => new(_channel);
 
     /// <summary>

@@ -71,9 +71,10 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
             catch (Exception e)
             {
                 _logger.WriteLog("Job error: " + e.ToString());
+                throw;
             }
-            // Reached even if reading the stream threw, in which case only the messages received
-            // before the error are passed on.
+            // Reached only when the stream was read to its end; a failed read fails the call, so
+            // no partial job is started.
             var result = _jobManager.StartJob(accumulatedData);
             // One response is written for each started job, carrying the client key with its job
             // id.

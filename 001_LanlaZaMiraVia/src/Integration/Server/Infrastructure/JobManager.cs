@@ -72,12 +72,13 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 			var jobName = Guid.NewGuid().ToString();
 			var exportPath = Path.Combine(JobDataPath, jobName);
 
-			// A fresh container is built per job, so services resolved here do not outlive this
-			// call.
+			// A fresh container is built per job and disposed with its scope, so services resolved
+			// here do not outlive this call.
 			var builder = new ContainerBuilder();
 			builder.RegisterModule<ServerModule>();
 
-			using (var scope = builder.Build().BeginLifetimeScope())
+			using (var container = builder.Build())
+			using (var scope = container.BeginLifetimeScope())
 			{
 				var printerName = string.Empty;
 				var models = new List<IModel>();
@@ -221,8 +222,9 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 
 				return identifiers;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				_logger.WriteLog("Error while getting the connected printers: " + ex);
 				return [];
 			}
 		}

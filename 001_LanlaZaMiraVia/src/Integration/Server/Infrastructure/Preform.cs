@@ -10,10 +10,10 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 	internal static class Preform
 	{
 		/// <summary>
-		/// A busy flag guarding scene setup, so concurrent jobs do not mix models in the shared
-		/// scene.
+		/// Lets one job at a time set up the shared scene, so concurrent jobs do not mix models in
+		/// it.
 		/// </summary>
-		private static bool _printerSetupLock = false;
+		private static readonly SemaphoreSlim _printerSetupLock = new(1, 1);
 
 		private static ASupportDataParams GetSupportDataParams(Model model, ISupportData supportData)
 		{
@@ -183,14 +183,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 				throw new ArgumentException("A model path is null or whitespace", nameof(modelPaths));
 			}
 
-			// The flag is checked then set without atomicity, and the wait blocks the thread
-			// rather than awaiting.
-			while (_printerSetupLock)
-			{
-				Thread.Sleep(50);
-			}
-
-			_printerSetupLock = true;
+			await _printerSetupLock.WaitAsync();
 
 			try
 			{
@@ -227,13 +220,13 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 					await localApi.AutoLayoutAllModels(3, true, true, models.Count == 2, true);
 				}
 
-				// The flag is cleared on both the success and the error path, so a failed setup
+				// The lock is released on both the success and the error path, so a failed setup
 				// does not block later jobs.
-				_printerSetupLock = false;
+				_printerSetupLock.Release();
 			}
 			catch (Exception ex)
 			{
-				_printerSetupLock = false;
+				_printerSetupLock.Release();
 				logger.WriteLog($"Cannot set up scene, models : \"{String.Join("\", \"", modelPaths)}\". Error: {ex.Message}.");
 				tooltip.Show("Scene setup failed", "Failed to setup the scene.", TooltipIcon.Error);
 

@@ -15,9 +15,8 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 		/// </remarks>
 		public static void SaveStl(Mesh model, string fileName, FacetIdList? facetsToExport = null)
 		{
-			// OpenWrite does not truncate, so an existing longer file would keep trailing bytes
-			// past the written data.
-			using var writeStream = new BinaryWriter(File.OpenWrite(fileName));
+			// Create truncates an existing file, so no trailing bytes of a longer one remain.
+			using var writeStream = new BinaryWriter(File.Create(fileName));
 
 			var facets = facetsToExport == null
 				? model.Facets.ToArray()

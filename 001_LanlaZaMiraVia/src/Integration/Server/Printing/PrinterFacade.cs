@@ -55,9 +55,11 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
 
                         double y = 0;
                         double z = 1;
-                        // With y at 0, z becomes cos(angleToRotate). For 45 degrees, z is about
-                        // 0.707, and the target has no Y part.
+                        // +Z turned about the X axis by angleToRotate: for 45 degrees the target
+                        // is about (0, -0.707, 0.707).
+                        var rotatedY = y * Math.Cos(angleToRotate) - z * Math.Sin(angleToRotate);
                         z = y * Math.Sin(angleToRotate) + z * Math.Cos(angleToRotate);
+                        y = rotatedY;
 
                         matrixTransformation = Matrix.BuildRotationToReorientDirection(new Vector3(mountDirection), new Vector3(0, y, z));
                         break;
