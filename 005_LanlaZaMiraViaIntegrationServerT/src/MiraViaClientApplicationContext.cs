@@ -223,9 +223,9 @@ internal class MiraViaClientApplicationContext : ApplicationContext
     /// </summary>
     private void OnServerSettingsUpdated(object? sender, ServerSettingsEventArgs e)
     {
-        // A running server is restarted only when the port changes; other setting changes leave it
-        // running.
-        if (_serverActivator.ServerRuning && _serverActivator.PortNumber != e.Settings.Port)
+        // A running server is restarted only when the port changes and listening stays on; other
+        // setting changes leave it running.
+        if (e.Settings.IsListenOnPort && _serverActivator.ServerRuning && _serverActivator.PortNumber != e.Settings.Port)
         {
             _serverActivator.StopServer();
             _serverActivator.StartServer(e.Settings, _tooltip);

@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Google.Protobuf;
 using Grpc.Core;
 using LanlaZa.MiraVia.Api.Protocol.V1;
@@ -5,6 +6,7 @@ using LanlaZa.MiraVia.Integration.Infrastructure.Core;
 using LanlaZa.MiraVia.Integration.Infrastructure.Printing;
 using LanlaZa.MiraVia.Integration.Server.Core;
 using LanlaZa.MiraVia.Integration.Server.Infrastructure;
+using LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfigurations;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using PelbenoAPI.BL;
@@ -114,6 +116,24 @@ public sealed class PrintJobTests : IDisposable
     }
 
     [Fact]
+    public async Task StartJob_WhenNoProfileFindsAPrinter_KeepsNoSupportsOfAnEarlierProfile()
+    {
+        RegistryUtils.PreformAction = PreFormAction.OpenPreform;
+        RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
+        RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
+        var ids = RegistryUtils.ConfigurationJsons.Select(c => c.id).ToList();
+        RegistryUtils.TrySetConfigurationJson(ids[0], Form3Profile("with supports", new SupportData(RaftType.FullRaft, true, 5, false, 1, 0.4, false, false)));
+        RegistryUtils.TrySetConfigurationJson(ids[1], Form3Profile("without supports", null));
+
+        await SendJob(("model", Job("Form3", IndicationType.ArchModel, "Grey V4", 1, 16)));
+        WaitForOpenedFile();
+
+        Assert.Single(Bodies("PUT /scene/"));
+        Assert.Empty(Bodies("POST /scene/auto-support/"));
+        Assert.Contains(_program.Tooltip.Shown, t => t.Title == "Printer Unavailable");
+    }
+
+    [Fact]
     public async Task StartJob_WhenThePreFormServerCantBeReached_ImportsNothingAndTellsTheUser()
     {
         _program.Api.SetAPIPort(PreFormServerStandIn.FreePort());
@@ -162,6 +182,10 @@ public sealed class PrintJobTests : IDisposable
         MountDirection = new DirectionVector { Z = 1 },
         Material = new Api.Protocol.V1.Material { Id = material, Color = "FFFFFF", Translucency = "0" },
     };
+
+    private static string Form3Profile(string name, SupportData? supports) => JsonSerializer.Serialize(
+        new PrinterConfiguration("Model Builder Express", "Form 3/3+", "Grey V4", "custom", "0.1", "DEFAULT", new Orientation(ModelOrientation.Flat), supports, false, true, name),
+        new JsonSerializerOptions { IncludeFields = true });
 
     private static JObject SceneJson(string machineType, string materialCode, string printSetting) => new()
     {

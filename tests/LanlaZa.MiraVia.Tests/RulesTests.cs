@@ -72,6 +72,7 @@ public class RulesTests
             Assert.Equal("0.05", Configuration("0.050").LayerThickness);
             Assert.Equal("0.1", new PrinterConfiguration("app", "printer", "material", "preset", 0.1, "DEFAULT", null, null, false, false, "name").LayerThickness);
             Assert.Equal(PrinterConfiguration.ADAPTIVE_STR, Configuration("auto").LayerThickness);
+            Assert.Equal(PrinterConfiguration.ADAPTIVE_STR, Configuration("0,05").LayerThickness);
         }
         finally
         {

@@ -160,6 +160,7 @@ class DebugPrintCommand
         // These are cleared first, so nothing from an earlier print stays set unless a
         // configuration below matches.
         PrintSettings.Orientation = new Vector3();
+        PrintSettings.SupportData = null;
 
         SceneSettings defaultSceneSettings = null;
 
@@ -242,7 +243,9 @@ class DebugPrintCommand
                 PrintSettings.SceneSettings = scene;
                 PrintSettings.Orientation = configuration.orientation.ToVector();
 
-                // assigns 3Shape supports from this configuration if not null and ignore supports is off
+                // assigns 3Shape supports from this configuration if not null and ignore supports is
+                // off; otherwise none, so an earlier candidate's supports are not kept
+                PrintSettings.SupportData = null;
                 if (configuration.supportData != null && !configuration.supportData.isOffByDefault)
                 {
                     PrintSettings.SupportData = _supportDataFactory.CreateSupportData(
@@ -325,6 +328,7 @@ class DebugPrintCommand
             _baseCommand.Execute();
         } catch(Exception ex) {
             _logger.WriteLog("Error: " + ex.Message);
+            _tooltip.Show("Printing error", "An error occurred while preparing the print.", TooltipIcon.Error);
         }
     }
 }

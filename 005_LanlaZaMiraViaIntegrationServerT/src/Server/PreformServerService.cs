@@ -38,6 +38,7 @@ public partial class PreformServerService : IPreformServerService, IQueryPrinter
             foreach (Process process in Process.GetProcessesByName("PreFormServer"))
             {
                 process.Kill();
+                process.WaitForExit();
             }
 
             if (!RegistryUtils.TryGetServerPort(out var serverPort))
@@ -96,14 +97,14 @@ public partial class PreformServerService : IPreformServerService, IQueryPrinter
 
                 if (!querySuccess)
                 {
-                    exception ??= new ArgumentNullException("Preform response is null", nameof(sceneSettings));
+                    exception ??= new ArgumentNullException(nameof(sceneSettings), "Preform response is null");
                     _logger.WriteLog($"Error while setting up the restarted preform server: {exception}");
                     return false;
                 }
             }
             else
             {
-                exception ??= new ArgumentNullException("Preform response is null", nameof(sceneSettings));
+                exception ??= new ArgumentNullException(nameof(sceneSettings), "Preform response is null");
                 _logger.WriteLog($"Error while setting up preform server: {exception}");
                 return false;
             }

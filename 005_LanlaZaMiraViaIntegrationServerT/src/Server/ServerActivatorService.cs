@@ -80,7 +80,6 @@ public class ServerActivatorService : IDisposable
             cmdOptions.Port = _serverStartSettings.Port;
         }
         result.WithParsed(StartServer);
-        _isServerRunning = true;
     }
 
     public void StopServer()
@@ -118,6 +117,7 @@ public class ServerActivatorService : IDisposable
         try
         {
             _server.Start();
+            _isServerRunning = true;
 
             _cancellationTokenSource = new CancellationTokenSource();
             var discoveryServer = new PartnerComponentDiscoveryServer();

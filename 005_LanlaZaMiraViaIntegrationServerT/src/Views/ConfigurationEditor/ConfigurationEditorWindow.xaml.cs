@@ -328,9 +328,12 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
         TemplateDropdown.SelectedIndex = index != -1 ? index : 0;
         _isLoadingConfig = false;
 
-        // The selections are set before UpdateConfigurationDropdowns. That method reads them
-        // through the bound view-model indexes, rebuilds the lists, and keeps each value that is
-        // still valid.
+        // The lists are first rebuilt unfiltered, so the previous profile's selections do not hide
+        // this profile's values. The selections are set before UpdateConfigurationDropdowns. That
+        // method reads them through the bound view-model indexes, rebuilds the lists, and keeps
+        // each value that is still valid.
+        PrinterDropdown.SelectedIndex = MaterialDropdown.SelectedIndex = SourceApplicationDropdown.SelectedIndex = LayerThicknessDropdown.SelectedIndex = PrintSettingDropdown.SelectedIndex = 0;
+        UpdateConfigurationDropdowns();
         PrinterDropdown.SelectedItem = configuration.Printer;
         MaterialDropdown.SelectedItem = configuration.Material;
         SourceApplicationDropdown.SelectedItem = configuration.SourceApplication;

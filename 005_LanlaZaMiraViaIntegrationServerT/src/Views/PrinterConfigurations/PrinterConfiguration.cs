@@ -222,9 +222,9 @@ public class PrinterConfiguration : INotifyPropertyChanged
         Preset = preset;
 
         // The value is normalized: "0.050" is stored as "0.05", while "auto" or an empty string
-        // becomes ADAPTIVE. Parsing uses the invariant culture, so "0,05" does not parse and
-        // becomes ADAPTIVE.
-        LayerThickness = double.TryParse(layerThickness, CultureInfo.InvariantCulture, out double result) ? result.ToString(CultureInfo.InvariantCulture) : ADAPTIVE_STR;
+        // becomes ADAPTIVE. Parsing uses the invariant culture with no thousands separator, so
+        // "0,05" does not parse and becomes ADAPTIVE.
+        LayerThickness = double.TryParse(layerThickness, NumberStyles.Float, CultureInfo.InvariantCulture, out double result) ? result.ToString(CultureInfo.InvariantCulture) : ADAPTIVE_STR;
 
         PrintSetting = printSetting;
         this.orientation = orientation;

@@ -398,8 +398,9 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
         var onlinePrinters = this._printers!.Where(p => p.IsOnline).ToList();
         var selectedPrinterColor = new SolidColorBrush(((IPrinterConfigurationsViewModel)this.DataContext).SelectedPrinterColor);
         var backgroundSetter = new Setter(BackgroundProperty, selectedPrinterColor);
-        var foregroundSetter = new Setter(ForegroundProperty, selectedPrinterColor);
-        // The selected item gets the same background and foreground colour.
+        var foregroundSetter = new Setter(ForegroundProperty, System.Windows.SystemColors.HighlightTextBrush);
+        // The selected item gets the chosen background colour, with the system's text colour for
+        // selected items.
         var isSelectedTrigger = new Trigger { Property = ListBoxItem.IsSelectedProperty, Value = true };
         isSelectedTrigger.Setters.Add(backgroundSetter);
         isSelectedTrigger.Setters.Add(foregroundSetter);

@@ -138,9 +138,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
 
         public List<PrinterConfiguration> GetConfigurations(bool getLocked = true)
         {
-            // The getLocked argument is not passed on, so this always returns the locked base
-            // presets as well.
-            return GetConfigurationsStatic();
+            return GetConfigurationsStatic(getLocked);
         }
 
         public void SetIsDefault(PrinterConfiguration configuration, bool isDefault)
