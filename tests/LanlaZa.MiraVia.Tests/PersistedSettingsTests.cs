@@ -97,6 +97,19 @@ public sealed class PersistedSettingsTests : IDisposable
     }
 
     [Fact]
+    public void ConfigurationJsons_AssignedWithOneRemoved_KeepTheOthersUnderTheirIds()
+    {
+        var removed = Guid.NewGuid();
+        var kept = Guid.NewGuid();
+        RegistryUtils.TryAddConfigurationJson("removed", removed);
+        RegistryUtils.TryAddConfigurationJson("kept", kept);
+
+        RegistryUtils.ConfigurationJsons = RegistryUtils.ConfigurationJsons.Where(c => c.id != removed).ToList();
+
+        Assert.Equal(new[] { (kept, "kept") }, RegistryUtils.ConfigurationJsons);
+    }
+
+    [Fact]
     public void AConfigurationWrittenAsTheControlPanelWritesIt_IsReadBackWithItsOrientationAndSupports()
     {
         XmlSettings.Load();

@@ -85,9 +85,13 @@ namespace LanlaZa.MiraVia.Integration.Infrastructure.Core
             get => TryGetConfigurationJsons(out List<(Guid id, string json)>? configurationJson)
                 ? configurationJson!
                 : new List<(Guid id, string json)>();
-            // Only the json parts are stored. Each one gets a new Guid, so existing ids are not
-            // kept.
-            set => TrySetConfigurationsJsons(value.Select(v => v.json).ToList());
+            // The stored list is replaced: values not in the new list are deleted, and each json
+            // keeps its id.
+            set
+            {
+                TryDeleteRegistrySubValues(RegistryBaseKey.CurrentUser, @"SOFTWARE\Pelbeno\PIC\Configurations");
+                TrySetRegistryArray(RegistryBaseKey.CurrentUser, @"SOFTWARE\Pelbeno\PIC\Configurations", value.ToDictionary(v => v.id.ToString(), v => v.json));
+            }
         }
 
         public static PreFormAction PreformAction
