@@ -146,6 +146,19 @@ public sealed class PrintJobTests : IDisposable
     }
 
     [Fact]
+    public async Task StartJob_WhenTheModelCantBeSaved_ImportsNothingAndTellsTheUser()
+    {
+        var job = Job("Form3B", IndicationType.ArchModel, "Grey V4", 1, 16);
+        job.Mesh.Facets[0].V2Idx = job.Mesh.Vertices.Count;
+
+        await SendJob(("model", job));
+        var told = WaitFor(() => _program.Tooltip.Shown.FirstOrDefault(t => t.Title == "Printing error"));
+
+        Assert.Equal(TooltipIcon.Error, told.Icon);
+        Assert.Empty(Bodies("POST /scene/import-model/"));
+    }
+
+    [Fact]
     public async Task StartJob_WithNoItems_AnswersNothingAndStartsNoJob()
     {
         var responses = await SendJob();

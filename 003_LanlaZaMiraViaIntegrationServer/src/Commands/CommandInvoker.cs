@@ -28,9 +28,8 @@ namespace LanlaZa.MiraVia.Integration.Server.Commands
       {
 
         _logger.WriteLog("Error while executing a command: " + ex.ToString());
-        // Logs the failure and rethrows. "throw ex" resets the stack trace, so the trace text
-        // logged above is the full record.
-        throw ex;
+        // Logs the failure and rethrows it with its original stack trace.
+        throw;
       }
     }
   }

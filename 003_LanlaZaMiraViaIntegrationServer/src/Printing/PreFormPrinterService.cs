@@ -46,7 +46,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
         {
           _logger.WriteLog("Error: sceneSettings is null");
           // Falls back to the default scene settings; if those are also null, the logging below
-          // throws and the catch swallows it.
+          // throws and the catch logs and rethrows it.
           sceneSettings = printSettings.DefaultSceneSettings;
         }
         _logger.WriteLog("sceneSettings MachineType is set: " + sceneSettings.MachineType);
@@ -69,8 +69,9 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
       }
       catch (Exception ex)
       {
-        // Any failure is only logged, so callers never see an exception from Print.
+        // Any failure is logged and rethrown, so callers see that the print failed.
         _logger.WriteLog("Error in Print function" + ex.Message);
+        throw;
       }
     }
   }

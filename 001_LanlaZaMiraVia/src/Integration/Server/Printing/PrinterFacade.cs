@@ -102,8 +102,8 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
 
             logger.WriteLog("Sent to Preform");
 
-            // Failures are only logged. The returned task completes normally, so callers cannot
-            // detect a failed send from it.
+            // A false result is only logged, since PreForm's steps have told the user already; an
+            // exception is logged and rethrown, so the caller sees the failed send.
             try
             {
                 if (!await Preform.RunPreFormAsync(localApi, tooltip, modelNames.Select(m => Path.Combine(targetPath, m)).ToList(), printerSerial, sceneSettings, orientation, supportData, preformAction, logger))
@@ -114,6 +114,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
             catch (Exception e)
             {
                 logger.WriteLog(e.ToString());
+                throw;
             }
         }
 
