@@ -119,6 +119,8 @@ public sealed class PrintJobTests : IDisposable
     public async Task StartJob_WhenNoProfileFindsAPrinter_KeepsNoSupportsOfAnEarlierProfile()
     {
         RegistryUtils.PreformAction = PreFormAction.OpenPreform;
+        // Both profiles fit the job, and no Form 3 is online; they are written in the order the
+        // registry lists them, so the one with supports is tried first.
         RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
         RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
         var ids = RegistryUtils.ConfigurationJsons.Select(c => c.id).ToList();
