@@ -71,7 +71,7 @@ internal static class Program
         // This is a placeholder device for the server activator.
         Device pelbenoPrinter = new()
         {
-            ProductName = "[DEFAULT_PRINTER]"
+            ProductName = Constants.DEFAULT_PRINTER_NAME
         };
 
         // Load settings.

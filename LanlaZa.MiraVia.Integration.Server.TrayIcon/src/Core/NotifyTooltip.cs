@@ -39,9 +39,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Core
             ArgumentException.ThrowIfNullOrWhiteSpace(title);
             ArgumentException.ThrowIfNullOrWhiteSpace(text);
 
-            // The 3000 ms timeout is written as a literal here, so changing
-            // Constants.BALLOON_TIP_TIMEOUT does not affect it.
-            _notifyIcon.ShowBalloonTip(3000, title, text, (ToolTipIcon)icon);
+            _notifyIcon.ShowBalloonTip(Constants.BALLOON_TIP_TIMEOUT, title, text, (ToolTipIcon)icon);
         }
     }
 }

@@ -123,7 +123,7 @@ public class ServerActivatorService : IDisposable
             var discoveryServer = new PartnerComponentDiscoveryServer();
             _discoveryTask = discoveryServer.Start(port, _cancellationTokenSource.Token);
 
-            if (Printer != null && Printer.ProductName != "[DEFAULT_PRINTER]")
+            if (Printer != null && Printer.ProductName != Constants.DEFAULT_PRINTER_NAME)
             {
                 _tooltip!.Show("Ready to print", " " + Printer.Id + " is ready to receive its next print job from valnoBex Produce.", TooltipIcon.Info);
             }

@@ -11,7 +11,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 	/// </summary>
 	public class PartnerComponentDiscoveryServer
 	{
-		private const int PartnerDiscoveryMulticastPort = 6643;
+		private const int PartnerDiscoveryMulticastPort = (int)NetworkDiscoveryPort.Value;
 
 		public Task Start(int grpcCommunicationPort, CancellationToken cancellationToken)
 		{

@@ -1,5 +1,6 @@
 using Grpc.Core;
 using LanlaZa.MiraVia.Api.Protocol;
+using LanlaZa.MiraVia.Api.Protocol.V1;
 
 namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Server;
 
@@ -15,7 +16,7 @@ public class MiraViaMajorVersionCheckGrpcServer : MiraViaMajorVersionCheck.MiraV
         {
             ServerSupportedMajorVersions =
             {
-                1,
+                (int)MajorVersionV1.Value,
             }
         };
 
