@@ -91,14 +91,14 @@ internal class MiraViaClientApplicationContext : ApplicationContext
             Icon = Resources.PIC_Preform,
             ContextMenuStrip = new ContextMenuStrip()
             {
-                Items = { new ToolStripMenuItem("Open control panel", null, OpenControllPanel), new ToolStripMenuItem("Exit", null, Exit) },
+                Items = { new ToolStripMenuItem("Open control panel", null, OpenControlPanel), new ToolStripMenuItem("Exit", null, Exit) },
             },
             Visible = true,
         };
 
         _tooltip = _tooltipFactory.CreateTooltip(_trayIcon);
 
-        _trayIcon.DoubleClick += OpenControllPanel;
+        _trayIcon.DoubleClick += OpenControlPanel;
 
         _serverActivator.NewJobStartedEvent += ServerActivator_NewJobStartedEvent;
 
@@ -108,7 +108,7 @@ internal class MiraViaClientApplicationContext : ApplicationContext
     /// <summary>
     /// Open or focus the printer configurations window.
     /// </summary>
-    private void OpenControllPanel(object? sender, EventArgs e)
+    private void OpenControlPanel(object? sender, EventArgs e)
     {
         // The lock only guards the check; the window itself is created later on a separate thread,
         // which checks again.
@@ -154,7 +154,7 @@ internal class MiraViaClientApplicationContext : ApplicationContext
 
                     // A window that failed to load PreForm data is still kept and shown, and the
                     // user is only warned by a tooltip.
-                    if (!configurationsWindow.IsSuccessfulySetup)
+                    if (!configurationsWindow.IsSuccessfullySetup)
                     {
                         _logger.WriteLog("Could not setup the configuration window because an error ocured while getting information from the PreForm server!");
                         _tooltip.Show("Could not setup Configuration window", "An error ocured while getting information from the PreForm server!", TooltipIcon.Error);
@@ -225,7 +225,7 @@ internal class MiraViaClientApplicationContext : ApplicationContext
     {
         // A running server is restarted only when the port changes and listening stays on; other
         // setting changes leave it running.
-        if (e.Settings.IsListenOnPort && _serverActivator.ServerRuning && _serverActivator.PortNumber != e.Settings.Port)
+        if (e.Settings.IsListenOnPort && _serverActivator.ServerRunning && _serverActivator.PortNumber != e.Settings.Port)
         {
             _serverActivator.StopServer();
             _serverActivator.StartServer(e.Settings, _tooltip);
@@ -238,7 +238,7 @@ internal class MiraViaClientApplicationContext : ApplicationContext
             _logger.WriteLog("Settings updated and server stopped successfully.");
             _tooltip.Show("Server stopped", "Settings updated and server stopped successfully.", TooltipIcon.Info);
         }
-        else if (!_serverActivator.ServerRuning)
+        else if (!_serverActivator.ServerRunning)
         {
             _serverActivator.StartServer(e.Settings, _tooltip);
             _logger.WriteLog("Settings updated and server restarted successfully.");
@@ -246,7 +246,7 @@ internal class MiraViaClientApplicationContext : ApplicationContext
         }
 
         // This check runs regardless of which server branch was taken.
-        if (!e.IsSuccessfulySetup)
+        if (!e.IsSuccessfullySetup)
         {
             _logger.WriteLog("An error ocured while getting information from the PreForm server!");
             _tooltip.Show("Could not setup Configuration window", "An error ocured while getting information from the PreForm server!", TooltipIcon.Error);

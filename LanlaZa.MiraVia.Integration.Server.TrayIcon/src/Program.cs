@@ -32,11 +32,10 @@ internal static class Program
     [STAThread]
     static void Main()
     {
-        // instanceAlreadyOpen is actually true when this process created the mutex, so the early
-        // return happens only when another instance already holds it.
-        Mutex mutex = new(true, INSTANCE_NAME, out bool instanceAlreadyOpen);
+        // The early return happens only when another instance already holds the mutex.
+        Mutex mutex = new(true, INSTANCE_NAME, out bool createdNew);
 
-        if (!instanceAlreadyOpen)
+        if (!createdNew)
         {
             return;
         }
@@ -79,10 +78,10 @@ internal static class Program
 
         PreformServerService preformServer = new(logger, pelbenoAPI);
 
-        ConfigurationEditorWindowFactory configEditorfactory = new(logger);
+        ConfigurationEditorWindowFactory configEditorFactory = new(logger);
 
         using ServerActivatorService serverActivator = new(pelbenoPrinter, logger, preformServer);
-        PrinterConfigurationsWindowFactory configurationsWindowFactory = new(logger, pelbenoAPI, preformServer, configEditorfactory);
+        PrinterConfigurationsWindowFactory configurationsWindowFactory = new(logger, pelbenoAPI, preformServer, configEditorFactory);
 
         // Setup windows app.
         Application.EnableVisualStyles();

@@ -23,7 +23,7 @@ namespace PriraVia.CommonCAD
         public CommonCADLog(string strLogFileName)
         {
             LogFileName = strLogFileName;
-            NLogConfoguration();
+            NLogConfiguration();
         }
 
         public void CreateLog(bool Log)
@@ -32,7 +32,7 @@ namespace PriraVia.CommonCAD
         }
 
 
-        private void NLogConfoguration()
+        private void NLogConfiguration()
         {
             try
             {

@@ -100,7 +100,7 @@ public sealed class GrpcJobsTests : IDisposable
     {
         var oldPort = _program.GrpcPort;
         _program.Activator.StopServer();
-        Assert.False(_program.Activator.ServerRuning);
+        Assert.False(_program.Activator.ServerRunning);
         Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", oldPort));
 
         _program.Start(PreFormServerStandIn.FreePort());

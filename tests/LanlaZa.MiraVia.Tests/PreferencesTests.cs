@@ -24,7 +24,7 @@ public sealed class PreferencesTests : IDisposable
     {
         Assert.Equal(new[] { "ArchModel" }, XmlSettings.SourceApplications["Model Builder Express"]);
         Assert.Equal(new[] { "Splint" }, XmlSettings.SourceApplications["Splint Studio/Automate Nightguard"]);
-        Assert.Equal("X", XmlSettings.CustomRotationAxys);
+        Assert.Equal("X", XmlSettings.CustomRotationAxis);
         Assert.Contains(XmlSettings.PrintSettings, ps => ps.sourceApplication == "Splint Studio/Automate Nightguard" && ps.printerName == "Form 4B" && ps.materialName == "Splint V1");
         Assert.Equal(4, XmlSettings.TouchpointSizeDefaults.Count);
         Assert.Equal(0.45, XmlSettings.TouchpointSizeDefaults.Single(t => t.Material == "Splint V1").DefaultSize);

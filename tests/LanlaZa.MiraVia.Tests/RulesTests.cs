@@ -107,7 +107,7 @@ public class RulesTests
     private static T WithRotationAxis<T>(string axis, Func<T> call)
     {
         XmlSettings.Load();
-        typeof(XmlSettings).GetProperty(nameof(XmlSettings.CustomRotationAxys))!.SetValue(null, axis);
+        typeof(XmlSettings).GetProperty(nameof(XmlSettings.CustomRotationAxis))!.SetValue(null, axis);
         try
         {
             return call();

@@ -28,7 +28,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Authentication
         /// <summary>
         /// Gets the password of the user to be logged in with.
         /// </summary>
-        public SecureString Pasword { get; }
+        public SecureString Password { get; }
 
         /// <summary>
         /// Callback for the UI to reflect changes regarding the login process.
@@ -41,19 +41,19 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Authentication
         /// <param name="clientId">Client ID of the user.</param>
         /// <param name="clientSecret">Client secret of the user.</param>
         /// <param name="username">Username of the user to be logged in with.</param>
-        /// <param name="pasword">Password of the user to be logged in with.</param>
+        /// <param name="password">Password of the user to be logged in with.</param>
         /// <param name="uiCallback">Callback for the UI to reflect changes regarding the login process.</param>
         /// <exception cref="ArgumentNullException">
         /// Thrown when any of the constructor supplied variables are <see langword="null"/>.
         /// </exception>
-        public LoginActionFiredEventArgs(SecureString clientId, SecureString clientSecret, string username, SecureString pasword, Action uiCallback)
+        public LoginActionFiredEventArgs(SecureString clientId, SecureString clientSecret, string username, SecureString password, Action uiCallback)
         {
             // Only null is rejected. Empty secure strings and an empty username are accepted as
             // they are.
             ClientId = clientId ?? throw new ArgumentNullException(nameof(clientId));
             ClientSecret = clientSecret ?? throw new ArgumentNullException(nameof(clientSecret));
             Username = username ?? throw new ArgumentNullException(nameof(username));
-            Pasword = pasword ?? throw new ArgumentNullException(nameof(pasword));
+            Password = password ?? throw new ArgumentNullException(nameof(password));
             // The callback is required, so any handler may invoke it without a null check.
             UiCallback = uiCallback ?? throw new ArgumentNullException(nameof(uiCallback));
         }

@@ -28,13 +28,13 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Factories
         }
 
         /// <inheritdoc/>
-        public IConfigurationEditorViewModel CreateNewWindow(IPrinterConfigurationsViewModel parrentWindow, List<SourceApplicationSetting> printSettings, List<PrinterConfiguration> existingConfigurations)
+        public IConfigurationEditorViewModel CreateNewWindow(IPrinterConfigurationsViewModel parentWindow, List<SourceApplicationSetting> printSettings, List<PrinterConfiguration> existingConfigurations)
         {
             // The view receives the existing configurations, while the view model receives the
             // print settings and the owning window.
             ConfigurationEditorWindow view = new(_logger, existingConfigurations);
             // Each call builds a fresh view and view model pair, and no instance is reused.
-            ConfigurationEditorViewModel viewModel = new ConfigurationEditorViewModel(view, parrentWindow, printSettings);
+            ConfigurationEditorViewModel viewModel = new ConfigurationEditorViewModel(view, parentWindow, printSettings);
 
             return viewModel;
         }

@@ -12,14 +12,14 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Factories
         /// <summary>
         /// Creates a new instance of <see cref="IConfigurationEditorViewModel"/>
         /// with its data context set to the created instance as well as setting its owner to
-        /// the supplied <paramref name="parrentWindow"/>. <paramref name="printSettings"/>
+        /// the supplied <paramref name="parentWindow"/>. <paramref name="printSettings"/>
         /// are used to determine what the available print settings
         /// will be.
         /// </summary>
-        /// <param name="parrentWindow"><see cref="IPrinterConfigurationsViewModel"/> who shall own the newly created instance.</param>
+        /// <param name="parentWindow"><see cref="IPrinterConfigurationsViewModel"/> who shall own the newly created instance.</param>
         /// <param name="printSettings">Print settings used to populate the data.</param>
         /// <param name="existingConfigurations">Configurations that already exist.</param>
         /// <returns>New instance of <see cref="IConfigurationEditorViewModel"/>.</returns>
-        IConfigurationEditorViewModel CreateNewWindow(IPrinterConfigurationsViewModel parrentWindow, List<SourceApplicationSetting> printSettings, List<PrinterConfiguration> existingConfigurations);
+        IConfigurationEditorViewModel CreateNewWindow(IPrinterConfigurationsViewModel parentWindow, List<SourceApplicationSetting> printSettings, List<PrinterConfiguration> existingConfigurations);
     }
 }

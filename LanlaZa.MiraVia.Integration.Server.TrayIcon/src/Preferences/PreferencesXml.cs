@@ -14,7 +14,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
         public SourceApplications SourceApplications { get; set; }
 
         [XmlElement(ElementName = "CustomRotationAxys")]
-        public string CustomRotationAxys { get; set; }
+        public string CustomRotationAxis { get; set; }
 
         [XmlElement(ElementName = "PrintSettings")]
         public PrintSettings PrintSettings { get; set; }
@@ -53,7 +53,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
     internal static class XmlSettings
     {
         public static ReadOnlyDictionary<string, ReadOnlyCollection<string>> SourceApplications { get; private set; }
-        public static string CustomRotationAxys { get; private set; }
+        public static string CustomRotationAxis { get; private set; }
         public static ReadOnlyCollection<PrintSetting> PrintSettings { get; private set; }
         public static ReadOnlyCollection<PrinterConfiguration> BasePresets { get; private set; }
         public static ReadOnlyCollection<TouchpointSizeDefault> TouchpointSizeDefaults { get; private set; }
@@ -99,7 +99,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                         ).AsReadOnly() ?? ReadOnlyDictionary<string, ReadOnlyCollection<string>>.Empty;
 
                 // "X" is used when the root is null or the element is absent.
-                CustomRotationAxys = value?.CustomRotationAxys ?? "X";
+                CustomRotationAxis = value?.CustomRotationAxis ?? "X";
 
                 // Like the other sections, only a null root falls back to Empty. A missing
                 // PrintSettings element dereferences null.
@@ -129,7 +129,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
         static PrinterConfiguration ToPreset(BasePreset basePreset)
         {
             // Orientation.
-            var modelOrienation = basePreset.Orientation.Orientation.ToUpper() switch
+            var modelOrientation = basePreset.Orientation.Orientation.ToUpper() switch
             {
                 "FLAT"      => ModelOrientation.Flat,
                 "VERTICAL"  => ModelOrientation.Vertical,
@@ -141,8 +141,8 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
             // The custom angle is kept only for Custom orientation. Any other orientation stores
             // 0.0, whatever the file says.
             var orientation = new Orientation(
-                modelOrienation,
-                modelOrienation == ModelOrientation.Custom ? basePreset.Orientation.CustomOrientation : 0.0d
+                modelOrientation,
+                modelOrientation == ModelOrientation.Custom ? basePreset.Orientation.CustomOrientation : 0.0d
             );
 
             // Supports data.
@@ -167,7 +167,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                 supportData = new SupportData(
                     raftType,
                     supportDataXml.RaftLabel,
-                    modelOrienation == ModelOrientation.None || raftType == LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.None ? 0 : supportDataXml.RaftHeight,
+                    modelOrientation == ModelOrientation.None || raftType == LanlaZa.MiraVia.Integration.Infrastructure.Printing.RaftType.None ? 0 : supportDataXml.RaftHeight,
                     supportDataXml.BreakawaySupports,
                     supportDataXml.Density,
                     supportDataXml.TouchpointSize,

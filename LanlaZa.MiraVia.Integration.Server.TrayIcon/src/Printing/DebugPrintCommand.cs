@@ -77,7 +77,7 @@ class DebugPrintCommand
     /// </summary>
     public override void Execute()
     {
-        var worker = new Thread(ExecuteSyncronous);
+        var worker = new Thread(ExecuteSynchronous);
         worker.SetApartmentState(ApartmentState.STA);
         worker.Start();
 
@@ -138,7 +138,7 @@ class DebugPrintCommand
     /// <summary>
     /// Only the first model drives the matching. An empty Models list makes First() throw.
     /// </summary>
-    private void ExecuteSyncronous()
+    private void ExecuteSynchronous()
     {
         var printModel = PrintSettings.Models.First();
 

@@ -52,7 +52,7 @@ public class ServerActivatorService : IDisposable
 
     public int PortNumber => _serverStartSettings?.Port ?? 30151;
 
-    public bool ServerRuning => _isServerRunning;
+    public bool ServerRunning => _isServerRunning;
 
     public ServerActivatorService(Device defaultPrinter, CommonCADLog logger, IPreformServerService preformServerService)
     {

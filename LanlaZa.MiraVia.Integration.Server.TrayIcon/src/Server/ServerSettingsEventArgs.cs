@@ -6,11 +6,11 @@ public class ServerSettingsEventArgs : EventArgs
 {
     internal ServerSettings Settings { get; }
 
-    internal bool IsSuccessfulySetup { get; }
+    internal bool IsSuccessfullySetup { get; }
 
-    internal ServerSettingsEventArgs(ServerSettings settings, bool isSuccessfulySetup)
+    internal ServerSettingsEventArgs(ServerSettings settings, bool isSuccessfullySetup)
     {
         Settings = settings;
-        IsSuccessfulySetup = isSuccessfulySetup;
+        IsSuccessfullySetup = isSuccessfullySetup;
     }
 }

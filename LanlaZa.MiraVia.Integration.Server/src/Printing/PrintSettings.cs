@@ -13,7 +13,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Printing
   {
     public string TargetPath { get; }
 
-    public string RotatedModellName { get; }
+    public string RotatedModelName { get; }
 
     public string PrinterName { get; }
 

@@ -159,7 +159,7 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
             .Distinct()
             .ToList();
 
-        var filteredPringSetting = availableConfigurations
+        var filteredPrintSetting = availableConfigurations
             .Where(c =>
                 (selectedApplication == null || c.sourceApplications == selectedApplication) &&
                 (selectedPrinter == null || c.printer == selectedPrinter) &&
@@ -184,7 +184,7 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
         LayerThicknessDropdown.Items.Clear();
         DropdownAddAndSetValue(LayerThicknessDropdown, filteredLayerThickness, selectedLayerThickness);
         PrintSettingDropdown.Items.Clear();
-        DropdownAddAndSetValue(PrintSettingDropdown, filteredPringSetting, selectedPrintSetting);
+        DropdownAddAndSetValue(PrintSettingDropdown, filteredPrintSetting, selectedPrintSetting);
 
 
         // The default is only applied when a (printer, material) entry matches the current

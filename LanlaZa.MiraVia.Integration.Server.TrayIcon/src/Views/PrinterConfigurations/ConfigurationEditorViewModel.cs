@@ -43,7 +43,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 #region fields
 
         private readonly IConfigurationEditorWindow _window;
-        private readonly IPrinterConfigurationsViewModel _parrentWindow;
+        private readonly IPrinterConfigurationsViewModel _parentWindow;
 
         private bool _updatingDropdowns = false;
 
@@ -173,10 +173,10 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
         private ModelOrientation _orientation;
         private double _customOrientation;
 
-        private string _prewHeightAboveRaftText = "";
-        private string _prewDensityText = "";
-        private string _prewTouchpointSizeText = "";
-        private string _prewCustomOrientationText = "";
+        private string _previousHeightAboveRaftText = "";
+        private string _previousDensityText = "";
+        private string _previousTouchpointSizeText = "";
+        private string _previousCustomOrientationText = "";
 
         private bool _isGenerateSupports;
         public RaftType _raftType;
@@ -186,7 +186,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
         public bool IsInternalSupportsEnabled { get; set; }
 
         private string _profileName;
-        private string _prewProfileNameText = "";
+        private string _previousProfileNameText = "";
 
         public int OrientationIndex {
             get {
@@ -213,16 +213,16 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             set {
                 _window.SetElementInvalidValue(InvalidTargetElement.CustomOrientation);
 
-                double valueInt;
+                double newValue;
                 // An empty string is accepted and stored as 0. Anything else that fails to parse
                 // leaves the value unchanged, with no error shown.
-                if (double.TryParse(value, out valueInt) || value == "") {
-                    if (value == "") valueInt = 0;
+                if (double.TryParse(value, out newValue) || value == "") {
+                    if (value == "") newValue = 0;
                     // A value such as 270 is stored as 180 and -500 as -180.
-                    valueInt = Math.Clamp(valueInt, -180, 180);
+                    newValue = Math.Clamp(newValue, -180, 180);
 
-                    _prewCustomOrientationText = valueInt.ToString();
-                    _customOrientation = valueInt;
+                    _previousCustomOrientationText = newValue.ToString();
+                    _customOrientation = newValue;
                 }
             }
         }
@@ -259,17 +259,17 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
                 return _heightAboveRaft.ToString();
             }
             set {
-                double valueInt;
-                if (double.TryParse(value, out valueInt) || value == "") { 
+                double newValue;
+                if (double.TryParse(value, out newValue) || value == "") { 
                     // The marker is cleared only when the text is accepted.
                     _window.SetElementInvalidValue(InvalidTargetElement.HeightAboveRaft);
 
                     // A negative height is stored as 0; the upper limit of 10 is only enforced in
                     // ValidateConfiguration.
-                    if (value == "" || valueInt < 0) valueInt = 0;
+                    if (value == "" || newValue < 0) newValue = 0;
 
-                    _prewHeightAboveRaftText = valueInt.ToString();
-                    _heightAboveRaft = valueInt;
+                    _previousHeightAboveRaftText = newValue.ToString();
+                    _heightAboveRaft = newValue;
                 }
             }
         }
@@ -280,15 +280,15 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
                 return _density.ToString();
             }
             set {
-                double valueInt;
-                if (double.TryParse(value, out valueInt) || value == "") {
+                double newValue;
+                if (double.TryParse(value, out newValue) || value == "") {
                     _window.SetElementInvalidValue(InvalidTargetElement.Density);
 
                     // No lower bound is applied here; the 0.5 minimum is only checked on save.
-                    if (value == "" ) valueInt = 0;
+                    if (value == "" ) newValue = 0;
 
-                    _prewDensityText = valueInt.ToString();
-                    _density = valueInt;
+                    _previousDensityText = newValue.ToString();
+                    _density = newValue;
                 }
             }
         }
@@ -298,14 +298,14 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
                 return _touchpointSize.ToString();
             }
             set {
-                double valueInt;
-                if (double.TryParse(value, out valueInt) || value == "") {
+                double newValue;
+                if (double.TryParse(value, out newValue) || value == "") {
                     _window.SetElementInvalidValue(InvalidTargetElement.TouchpointSize);
 
-                    if (value == "") valueInt = 0;
+                    if (value == "") newValue = 0;
 
-                    _prewTouchpointSizeText = valueInt.ToString();
-                    _touchpointSize = valueInt;
+                    _previousTouchpointSizeText = newValue.ToString();
+                    _touchpointSize = newValue;
                 }
             }
         }
@@ -318,7 +318,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             set {
                 // A name longer than 50 characters is ignored.
                 if (value.Length > 50) return;
-                List<PrinterConfiguration> printerConfigurations = _parrentWindow.GetConfigurations(true);
+                List<PrinterConfiguration> printerConfigurations = _parentWindow.GetConfigurations(true);
 
                 // Appends " (1)" until the name is unique among the configurations, so "A" becomes
                 // "A (1)" and then "A (1) (1)". Keeping the edited profile's old name is allowed,
@@ -333,7 +333,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 
                 _window.SetElementInvalidValue(InvalidTargetElement.ProfileName);
 
-                _prewProfileNameText = value;
+                _previousProfileNameText = value;
 
                 _profileName = value;
             }
@@ -344,11 +344,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 
 #endregion
         public ConfigurationEditorViewModel
-            (IConfigurationEditorWindow window, IPrinterConfigurationsViewModel parrentWindow, 
+            (IConfigurationEditorWindow window, IPrinterConfigurationsViewModel parentWindow, 
                 List<SourceApplicationSetting> printerSettings): base(window)
         {
             _window = window ?? throw new ArgumentNullException(nameof(window));
-            _parrentWindow = parrentWindow ?? throw new ArgumentNullException(nameof(parrentWindow));
+            _parentWindow = parentWindow ?? throw new ArgumentNullException(nameof(parentWindow));
 
             _sourceApplicationIndex = 0;
             _printerIndex = 0;
@@ -392,13 +392,13 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             // "" and "-" are let through as intermediate states while the user types a negative
             // number. Any other text outside -180..180 is reverted to the last accepted text.
             if (textBoxText == "" || textBoxText == "-" || (double.TryParse(textBoxText, out valueDouble) && valueDouble <= 180 && valueDouble >= -180)) {
-                _prewCustomOrientationText = textBox.Text;
+                _previousCustomOrientationText = textBox.Text;
             }
             else {
                 // The caret is restored after the text is reset, because assigning Text moves it
                 // back to the start.
                 int caretIndex = textBox.SelectionStart;
-                textBox.Text = _prewCustomOrientationText;
+                textBox.Text = _previousCustomOrientationText;
                 textBox.SelectionStart = caretIndex;
             }
         }
@@ -408,11 +408,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             string textBoxText = textBox.Text;
             double valueDouble;
             if (textBoxText == "" || textBoxText == "-" || double.TryParse(textBoxText, out valueDouble)) {
-                _prewHeightAboveRaftText = textBox.Text;
+                _previousHeightAboveRaftText = textBox.Text;
             }
             else {
                 int caretIndex = textBox.SelectionStart;
-                textBox.Text = _prewHeightAboveRaftText;
+                textBox.Text = _previousHeightAboveRaftText;
                 textBox.SelectionStart = caretIndex;
             }
         }
@@ -422,11 +422,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             string textBoxText = textBox.Text;
             double valueDouble;
             if (textBoxText == "" || textBoxText == "-" || double.TryParse(textBoxText, out valueDouble)) {
-                _prewDensityText = textBox.Text;
+                _previousDensityText = textBox.Text;
             }
             else {
                 int caretIndex = textBox.SelectionStart;
-                textBox.Text = _prewDensityText;
+                textBox.Text = _previousDensityText;
                 textBox.SelectionStart = caretIndex;
             }
         }
@@ -436,11 +436,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             string textBoxText = textBox.Text;
             double valueDouble;
             if (textBoxText == "" || textBoxText == "-" || double.TryParse(textBoxText, out valueDouble)) {
-                _prewTouchpointSizeText = textBox.Text;
+                _previousTouchpointSizeText = textBox.Text;
             }
             else {
                 int caretIndex = textBox.SelectionStart;
-                textBox.Text = _prewTouchpointSizeText;
+                textBox.Text = _previousTouchpointSizeText;
                 textBox.SelectionStart = caretIndex;
             }
         }
@@ -449,11 +449,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             // Text longer than 50 characters is reverted to the last accepted name, matching the
             // limit in ProfileName.
             if (((TextBox)sender).Text.Length <= 50) {
-                _prewProfileNameText = ((TextBox)sender).Text;
+                _previousProfileNameText = ((TextBox)sender).Text;
             }
             else {
                 int caretIndex = ((TextBox)sender).SelectionStart;
-                ((TextBox)sender).Text = _prewProfileNameText;
+                ((TextBox)sender).Text = _previousProfileNameText;
                 ((TextBox)sender).SelectionStart = caretIndex;
             }
         }
@@ -493,7 +493,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 
             // The parent gets the id of the edited configuration, or null when a new one is being
             // created.
-            _parrentWindow.ConfigurationEditingFinished(_editedConfigId, printerConfiguration);
+            _parentWindow.ConfigurationEditingFinished(_editedConfigId, printerConfiguration);
 
             Close();
         }

@@ -120,7 +120,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
         /// Indicates whether all of the services are working as expected including listening on the
         /// specified port, PreForm being opened and a base user with valid credentials was found.
         /// </summary>
-        bool IsSuccessfulySetup { get; }
+        bool IsSuccessfullySetup { get; }
 
         #endregion
 

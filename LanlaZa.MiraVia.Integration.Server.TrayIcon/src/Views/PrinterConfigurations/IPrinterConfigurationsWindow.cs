@@ -49,7 +49,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
     /// </summary>
     public interface IPrinterConfigurationsWindow : Common.IWindow
     {
-        bool IsSuccessfulySetup { get; }
+        bool IsSuccessfullySetup { get; }
         void SetupDefaultPrinterDropdowns(IPelbenoLocalAPI localApi);
         void UpdateConfigurationsTable();
         /// <summary>

@@ -58,14 +58,14 @@ public class Orientation
         // The axis comes from the settings when called, not when constructed, so the same
         // orientation can map to a different vector after the settings change. An axis other than
         // X, Y or Z gives an all-zero vector.
-        var axys = XmlSettings.CustomRotationAxys.ToUpper();
+        var axis = XmlSettings.CustomRotationAxis.ToUpper();
         return orientation switch
         {
             ModelOrientation.Custom => new Vector3()
             {
-                X = axys == "X" ? customOrientation : 0,
-                Y = axys == "Y" ? customOrientation : 0,
-                Z = axys == "Z" ? customOrientation : 0,
+                X = axis == "X" ? customOrientation : 0,
+                Y = axis == "Y" ? customOrientation : 0,
+                Z = axis == "Z" ? customOrientation : 0,
             },
             ModelOrientation.Flat => new Vector3(),
             ModelOrientation.Vertical => new Vector3() { X = -90, Y = 0, Z = 0 },

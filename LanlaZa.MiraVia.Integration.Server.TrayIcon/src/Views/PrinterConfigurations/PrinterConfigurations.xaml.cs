@@ -36,7 +36,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
     private Dictionary<string, ComboBox> defaultPrintersPerType;
 
-    private bool _isSuccessfulySetup;
+    private bool _isSuccessfullySetup;
 
     private static readonly Dictionary<PreFormAction, string> _preformActionDescriptions = new()
     {
@@ -56,12 +56,12 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
     /// Setting this also enables or disables the create button, so configurations can only be
     /// created after the printer service setup succeeded.
     /// </summary>
-    public bool IsSuccessfulySetup
+    public bool IsSuccessfullySetup
     {
-        get => _isSuccessfulySetup;
+        get => _isSuccessfullySetup;
         private set
         {
-            _isSuccessfulySetup = value;
+            _isSuccessfullySetup = value;
             CreateConfigButton.IsEnabled = value;
         }
     }
@@ -69,12 +69,12 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
     public PrinterConfigurations(
         CommonCADLog logger,
         IPreformServerService preformServerService,
-        IConfigurationEditorWindowFactory EditorWindowFactory)
+        IConfigurationEditorWindowFactory editorWindowFactory)
     {
         _dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
         _logger = logger ?? throw new ArgumentNullException(nameof(logger));
         _preformServerService = preformServerService ?? throw new ArgumentNullException(nameof(preformServerService));
-        _configurationEditorWindowFactory = EditorWindowFactory ?? throw new ArgumentNullException(nameof(EditorWindowFactory));
+        _configurationEditorWindowFactory = editorWindowFactory ?? throw new ArgumentNullException(nameof(editorWindowFactory));
         _validStyleValues = new Dictionary<InvalidTargetElement, Brush?>();
         _configurationEditorWindows = new List<IConfigurationEditorViewModel>();
         defaultPrintersPerType = new Dictionary<string, ComboBox>();
@@ -206,7 +206,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
     /// <summary>
     /// Setup must run first: both the edit column visibility and the dropdown rebuild depend on
-    /// IsSuccessfulySetup.
+    /// IsSuccessfullySetup.
     /// </summary>
     public void SetupDefaultPrinterDropdowns(IPelbenoLocalAPI api)
     {
@@ -219,7 +219,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
     public void UpdateConfigurationsTable()
     {
-        EditButtonsConfigurationsColumn.Visibility = this.IsSuccessfulySetup ? Visibility.Visible : Visibility.Collapsed;
+        EditButtonsConfigurationsColumn.Visibility = this.IsSuccessfullySetup ? Visibility.Visible : Visibility.Collapsed;
     }
 
     public void RefreshConfigurationsTable()
@@ -271,7 +271,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
     /// </summary>
     public IConfigurationEditorViewModel? ShowNewConfigEditorWindow()
     {
-        if (IsSuccessfulySetup == false)
+        if (IsSuccessfullySetup == false)
         {
             return null;
         }
@@ -354,8 +354,8 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
     private void SetupPrintSettings(IPelbenoLocalAPI localApi)
     {
         // The passed API is not used; setup goes through the server service. On failure the lists
-        // may be left null, and every later use guards on IsSuccessfulySetup.
-        this.IsSuccessfulySetup = _preformServerService.TrySetupPreformApi(out this._printers, out this._printSettings, out _);
+        // may be left null, and every later use guards on IsSuccessfullySetup.
+        this.IsSuccessfullySetup = _preformServerService.TrySetupPreformApi(out this._printers, out this._printSettings, out _);
     }
 
     /// <summary>
@@ -387,7 +387,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
             }
         }
 
-        if (IsSuccessfulySetup == false)
+        if (IsSuccessfullySetup == false)
         {
             // Return early, nothing to add into the UI
             return;
@@ -411,7 +411,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
         defaultPrintersPerType = new Dictionary<string, ComboBox>();
 
-        if (IsSuccessfulySetup == false)
+        if (IsSuccessfullySetup == false)
         {
             // Return early, nothing to add into the UI
             return;
@@ -497,7 +497,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
         configuration.IsValidPrinter = false;
         configuration.IsPrinterTankEmpty = false;
 
-        if (IsSuccessfulySetup == false)
+        if (IsSuccessfullySetup == false)
         {
             // Do not attempt to lookup printers, because there are none
             return;

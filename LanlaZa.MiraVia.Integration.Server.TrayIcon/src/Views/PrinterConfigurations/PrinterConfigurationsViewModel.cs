@@ -35,8 +35,8 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
         public TextChangedEventHandler PICPortChanged { get; set; }
         public TextChangedEventHandler PelbenoPortChanged { get; set; }
 
-        private string _prewPICPortText = "";
-        private string _prewPelbenoPortText = "";
+        private string _previousPICPortText = "";
+        private string _previousPelbenoPortText = "";
 
         public string PICPort
         {
@@ -53,7 +53,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
                         newValue = 0;
                     // Keeps the last good text in step with the bound value so the text-changed
                     // handler has something valid to restore.
-                    _prewPICPortText = newValue.ToString();
+                    _previousPICPortText = newValue.ToString();
                     _PICPort = newValue;
                 }
             }
@@ -78,7 +78,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
 
                     if (value == "")
                         newValue = 0;
-                    _prewPelbenoPortText = newValue.ToString();
+                    _previousPelbenoPortText = newValue.ToString();
                     _pelbenoPort = newValue;
                 }
             }
@@ -92,7 +92,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
         public ObservableCollection<PrinterConfiguration> ConfigurationItems { get; set; }
         public Dictionary<string, string> DefaultPrinters { get; private set; }
 
-        public bool IsSuccessfulySetup => _window.IsSuccessfulySetup;
+        public bool IsSuccessfullySetup => _window.IsSuccessfullySetup;
 
         public PrinterConfigurationsViewModel(IPrinterConfigurationsWindow window, IPelbenoLocalAPI api) : base(window)
         {
@@ -201,11 +201,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
             if (text != "" && !ushort.TryParse(text, out ushort newValue))
             {
                 int caretIndex = textbox.SelectionStart;
-                textbox.Text = _prewPelbenoPortText;
+                textbox.Text = _previousPelbenoPortText;
                 textbox.SelectionStart = caretIndex;
                 return;
             }
-            _prewPelbenoPortText = textbox.Text;
+            _previousPelbenoPortText = textbox.Text;
         }
 
         private void PICPortChange(object sender, TextChangedEventArgs e)
@@ -216,11 +216,11 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
             if (text != "" && !ushort.TryParse(text, out ushort newValue))
             {
                 int caretIndex = textbox.SelectionStart;
-                textbox.Text = _prewPICPortText;
+                textbox.Text = _previousPICPortText;
                 textbox.SelectionStart = caretIndex;
                 return;
             }
-            _prewPICPortText = textbox.Text;
+            _previousPICPortText = textbox.Text;
         }
 
         private void CreateProfile(object obj)
@@ -319,7 +319,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
 
             // Listeners get the new PIC port and listen flag only after everything has been
             // written.
-            PICSettingsUpdated?.Invoke(this, new ServerSettingsEventArgs(new ServerSettings(_PICPort, IsListenOnPort), IsSuccessfulySetup));
+            PICSettingsUpdated?.Invoke(this, new ServerSettingsEventArgs(new ServerSettings(_PICPort, IsListenOnPort), IsSuccessfullySetup));
             _window.SetSettingsButtonState(SetSettingsState.Updated);
         }
 
