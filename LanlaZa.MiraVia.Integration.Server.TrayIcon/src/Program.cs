@@ -24,7 +24,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon;
 /// </summary>
 internal static class Program
 {
-    const string INSTANCE_NAME = $@"LanlaZa.MiraVia.Integration.Client.TrayIcon";
+    const string INSTANCE_NAME = "LanlaZa.MiraVia.Integration.Client.TrayIcon";
 
     /// <summary>
     /// The main entry point for the application.
@@ -109,8 +109,7 @@ internal static class Program
 
         ISupportDataFactory supportDataFactory = scopedContainer.Resolve<ISupportDataFactory>();
 
-        serverActivator.PrintCommandFactory = new TrayIcon.Printing.
-            DebugPrintCommandFactory(logger, notifyTooltip, printFactory, preformServer, configurationsWindowFactory, supportDataFactory);
+        serverActivator.PrintCommandFactory = new TrayIcon.Printing.DebugPrintCommandFactory(logger, notifyTooltip, printFactory, preformServer, configurationsWindowFactory, supportDataFactory);
 
         ushort port = RegistryUtils.PICPort;
 
@@ -129,8 +128,8 @@ internal static class Program
     private static IContainer LoadContainer(PriraVia.CommonCAD.CommonCADLog logger)
     {
         ContainerBuilder builder = new();
-        _ = builder.RegisterModule<TrayIconModule>();
-        _ = builder.RegisterInstance<PriraVia.CommonCAD.CommonCADLog>(logger);
+        builder.RegisterModule<TrayIconModule>();
+        builder.RegisterInstance(logger);
         return builder.Build();
     }
 }

@@ -19,8 +19,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Core
         /// </exception>
         public INotifyTooltip CreateTooltip(NotifyIcon notifyIcon)
         {
-            var tooltip = new NotifyTooltip(notifyIcon);
-            return tooltip;
+            return new NotifyTooltip(notifyIcon);
         }
     }
 }

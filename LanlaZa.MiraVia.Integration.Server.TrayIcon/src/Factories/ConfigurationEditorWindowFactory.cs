@@ -34,9 +34,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Factories
             // print settings and the owning window.
             ConfigurationEditorWindow view = new(_logger, existingConfigurations);
             // Each call builds a fresh view and view model pair, and no instance is reused.
-            ConfigurationEditorViewModel viewModel = new ConfigurationEditorViewModel(view, parentWindow, printSettings);
-
-            return viewModel;
+            return new ConfigurationEditorViewModel(view, parentWindow, printSettings);
         }
     }
 }

@@ -53,9 +53,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Factories
             // The view gets the editor factory so it can open editor windows itself. The view
             // model only receives the view and the local API.
             PrinterConfigurations view = new(_logger, _preformServerService, _configurationEditorWindowFactory);
-            PrinterConfigurationsViewModel viewModel = new(view, _localApi);
-
-            return viewModel;
+            return new PrinterConfigurationsViewModel(view, _localApi);
         }
 
         public List<PrinterConfiguration> GetExistingConfigurations()

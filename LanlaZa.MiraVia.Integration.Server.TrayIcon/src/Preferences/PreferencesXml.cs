@@ -83,7 +83,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
             {
                 // "as" gives null when the root is not a PIC. Each property below then falls back
                 // to its empty or default value through "?.".
-                var value = (serializer.Deserialize(reader) as PIC);
+                var value = serializer.Deserialize(reader) as PIC;
 
                 // Applications without Indications are dropped rather than mapped to null.
                 // ToDictionary throws if two remaining applications share a Name. Only a null root
@@ -202,7 +202,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
             var words = str.Split('\t');
             // Double.Parse uses the current culture, so a row like "0.05" can fail or misread
             // where the decimal separator is a comma.
-            var presetValue = new BasePreset()
+            return new BasePreset()
             {
                 Preset = words[0],
                 Name = words[0],
@@ -228,8 +228,6 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Preferences
                     BreakawaySupports = false,
                 },
             };
-
-            return presetValue;
         }
 
         /// <summary>

@@ -85,9 +85,7 @@ class DebugPrintCommand
 
     private static bool CorrectSourceApplication(IModel printModel)
     {
-        bool corrected = false;
-
-        return corrected;
+        return false;
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using LanlaZa.MiraVia.Api.Protocol.V1;
 using LanlaZa.MiraVia.Integration.Infrastructure.Printing.Factories;
 using LanlaZa.MiraVia.Integration.Server.Core;
 using LanlaZa.MiraVia.Integration.Server.Infrastructure;
-using LanlaZa.MiraVia.Integration.Server.Interfaces;
 using PelbenoAPI.BL;
 using PriraVia.CommonCAD;
 
@@ -96,7 +95,7 @@ public class ServerActivatorService : IDisposable
             port = _serverStartSettings.Port;
         }
 
-        var jobManager = new JobManager(PrintCommandFactory!, Printer!, _logger, (IQueryPrinters)_preformServerService);
+        var jobManager = new JobManager(PrintCommandFactory!, Printer!, _logger, _preformServerService);
         jobManager.NewJobStartedEvent += OnNewJobStarted;
 
         var grpcChannelOptions = new List<ChannelOption>()

@@ -321,10 +321,8 @@ public class PrinterConfiguration : INotifyPropertyChanged
             configurations.AddRange(basePresets);
         }
 
-        foreach (var (Guid, Json) in configurationJsons)
+        foreach (var (id, json) in configurationJsons)
         {
-            var id = Guid;
-            var json = Json;
             try
             {
                 var configuration = JsonSerializer.Deserialize<PrinterConfiguration>(json, serializerOptions);

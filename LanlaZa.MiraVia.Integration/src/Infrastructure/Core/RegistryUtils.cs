@@ -817,8 +817,7 @@ namespace LanlaZa.MiraVia.Integration.Infrastructure.Core
 
         public static bool TrySetDefaultLockedConfigs(List<string> defaultLockedConfigs)
         {
-            var lockedPresets = defaultLockedConfigs.ToArray();
-            return TrySetRegistryValue(RegistryBaseKey.CurrentUser, PIC_ROOT_KEY, "DefaultLockedConfigs", lockedPresets);
+            return TrySetRegistryValue(RegistryBaseKey.CurrentUser, PIC_ROOT_KEY, "DefaultLockedConfigs", defaultLockedConfigs.ToArray());
         }
 
         public static bool TrySetLockedConfigurationDefault(string configName, bool isDefault)

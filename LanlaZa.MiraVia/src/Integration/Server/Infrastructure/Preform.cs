@@ -258,8 +258,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 				const string prelauncher = "PreFormLauncher.exe";
 				const string preform = "PreForm.exe";
 				{
-					var fileName = Path.Combine(installFolder, prelauncher);
-					processStartInfo.FileName = fileName;
+					processStartInfo.FileName = Path.Combine(installFolder, prelauncher);
 					if (File.Exists(processStartInfo.FileName))
 					{
 						Process.Start(processStartInfo);
@@ -268,8 +267,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 					}
 				}
 				{
-					var fileName = Path.Combine(installFolder, preform);
-					processStartInfo.FileName = fileName;
+					processStartInfo.FileName = Path.Combine(installFolder, preform);
 					if (!File.Exists(processStartInfo.FileName))
 					{
 						logger.WriteLog($@"Can't find the file: {processStartInfo.FileName}");
@@ -292,8 +290,7 @@ namespace LanlaZa.MiraVia.Integration.Server.Infrastructure
 					return false;
 				}
 
-				var fileName = splitStr[1];
-				processStartInfo.FileName = fileName;
+				processStartInfo.FileName = splitStr[1];
 				if (!File.Exists(processStartInfo.FileName))
 				{
 					logger.WriteLog($@"Can't find the file: {processStartInfo.FileName}");

@@ -87,12 +87,10 @@ public struct TransformationMatrix
 
     public Vector3 Transform(Vector3 v)
     {
-        var t = new Vector3(
+        return new Vector3(
             E00 * v.X + E01 * v.Y + E02 * v.Z + E03,
             E10 * v.X + E11 * v.Y + E12 * v.Z + E13,
             E20 * v.X + E21 * v.Y + E22 * v.Z + E23);
-
-        return t;
     }
 
     public LanlaZa.MiraVia.Api.Protocol.V1.Mesh Transform(LanlaZa.MiraVia.Api.Protocol.V1.Mesh source)
