@@ -49,7 +49,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
 
         private Guid? _editedConfigId = null;
         private string _editedConfigOldName = null;
-        private bool IsDefault = false;
+        private bool _isDefault = false;
 
         private int _sourceApplicationIndex;
         private int _printerIndex;
@@ -489,7 +489,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
             }
 
             PrinterConfiguration printerConfiguration = new PrinterConfiguration(dropdownValues.sourceApplication, dropdownValues.printer, dropdownValues.material, dropdownValues.template, 
-                layerThickness, dropdownValues.printSetting, new PrinterConfigurations.Orientation(_orientation, _customOrientation), supportData, false, IsDefault, ProfileName);
+                layerThickness, dropdownValues.printSetting, new PrinterConfigurations.Orientation(_orientation, _customOrientation), supportData, false, _isDefault, ProfileName);
 
             // The parent gets the id of the edited configuration, or null when a new one is being
             // created.
@@ -504,7 +504,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor 
         /// adding a new one, and so the old name does not collide with itself.
         /// </summary>
         public void LoadConfigIntoEditor(PrinterConfiguration printerConfiguration) {
-            IsDefault = printerConfiguration.IsDefault;
+            _isDefault = printerConfiguration.IsDefault;
 
             _editedConfigId = printerConfiguration.Id;
             _editedConfigOldName = printerConfiguration.Name;

@@ -1,6 +1,4 @@
-using System.Data.Common;
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -9,8 +7,6 @@ using LanlaZa.MiraVia.Integration.Server.TrayIcon.Server;
 using LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.Common;
 using LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfigurations;
 using PriraVia.CommonCAD;
-using SysColors = System.Windows.Media.Colors;
-using SysImageSource = System.Windows.Media.ImageSource;
 
 namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor;
 
@@ -359,8 +355,8 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
         // A null supportData means the profile has supports off, the same as isOffByDefault.
         var show = configuration.supportData != null && !configuration.supportData.isOffByDefault;
         IsShowSupportOptions(show);
-        GenrateSupportsNo.IsChecked = !show;
-        GenrateSupportsYes.IsChecked = show;
+        GenerateSupportsNo.IsChecked = !show;
+        GenerateSupportsYes.IsChecked = show;
         
 
         var viewModel = (IConfigurationEditorViewModel) DataContext;
@@ -428,8 +424,8 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
         CustomOrientationValue.Text = "";
 
         IsShowSupportOptions(false);
-        GenrateSupportsNo.IsChecked = true;
-        GenrateSupportsYes.IsChecked = false;
+        GenerateSupportsNo.IsChecked = true;
+        GenerateSupportsYes.IsChecked = false;
 
         RaftTypeValue.SelectedIndex = 0;
         RaftLabelValue.IsChecked = false;
@@ -473,8 +469,8 @@ public partial class ConfigurationEditorWindow : Window, IConfigurationEditorWin
 
         // The radio buttons follow the current support-options visibility. The visibility itself
         // is not changed here.
-        GenrateSupportsNo.IsChecked = !_isShowSupportOptions;
-        GenrateSupportsYes.IsChecked = _isShowSupportOptions;
+        GenerateSupportsNo.IsChecked = !_isShowSupportOptions;
+        GenerateSupportsYes.IsChecked = _isShowSupportOptions;
 
         RaftTypeValue.SelectedIndex = 0;
         RaftLabelValue.IsChecked = false;

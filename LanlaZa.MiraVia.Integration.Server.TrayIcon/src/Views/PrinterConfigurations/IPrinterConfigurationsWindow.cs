@@ -1,4 +1,4 @@
-using X = LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor;
+using LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.ConfigurationEditor;
 using PelbenoAPI.BL;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -56,7 +56,7 @@ namespace LanlaZa.MiraVia.Integration.Server.TrayIcon.Views.PrinterConfiguration
         /// Marks the field named by element as invalid and shows message for it.
         /// </summary>
         void SetElementInvalidValue(InvalidTargetElement element, string message);
-        X.IConfigurationEditorViewModel ShowNewConfigEditorWindow();
+        IConfigurationEditorViewModel ShowNewConfigEditorWindow();
         void CloseAllEditorWindows();
         /// <summary>
         /// Asynchronous; the result tells whether sign-in succeeded.
