@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using PriraVia.CommonCAD;
 using System.IO;
 using NLog;
 using NLog.Config;
@@ -61,19 +60,19 @@ namespace PriraVia.CommonCAD
                     string path = Uri.UnescapeDataString(uri.Path + uri.Fragment);
 
 
-                    string dllPath1 = Path.GetDirectoryName(path);
+                    string codeBaseDirectory = Path.GetDirectoryName(path);
 
 
                     // No existence check here, so a missing file raises and the outer catch leaves
                     // logging unconfigured.
-                    LogManager.Configuration = new XmlLoggingConfiguration(Path.Combine(dllPath1, "NLog.config"));
+                    LogManager.Configuration = new XmlLoggingConfiguration(Path.Combine(codeBaseDirectory, "NLog.config"));
                     LogManager.ThrowConfigExceptions = true;
                 }
                 LoggingConfiguration config = LogManager.Configuration;
                 if (config != null)
                 {
                     //Getting the target
-                    NLog.Targets.FileTarget fileTarget = config.FindTargetByName("File") as FileTarget;
+                    FileTarget fileTarget = config.FindTargetByName("File") as FileTarget;
 
                     if (fileTarget != null)
                     {

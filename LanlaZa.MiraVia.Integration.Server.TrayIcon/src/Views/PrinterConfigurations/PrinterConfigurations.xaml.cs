@@ -451,7 +451,7 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
 
                 // The stored default for this label is preselected when it is still offered.
                 // Otherwise index 0, "NONE", is selected.
-                DropdownAddAndSetValue(printerSelector, printers, defaultPrinterPerType.TryGetValue(printerType.Label, out var x) ? x : null, "NONE");
+                DropdownAddAndSetValue(printerSelector, printers, defaultPrinterPerType.TryGetValue(printerType.Label, out var defaultPrinter) ? defaultPrinter : null, "NONE");
                 DefaultPrinterGrid.Children.Add(printerSelector);
                 System.Windows.Controls.Grid.SetColumn(printerSelector, 1);
                 System.Windows.Controls.Grid.SetRow(printerSelector, row);
@@ -582,9 +582,9 @@ public partial class PrinterConfigurations : IPrinterConfigurationsWindow
     /// </summary>
     public void SetSettingsButtonState(int state)
     {
-        var backgroundColor = state == -1
+        var backgroundColor = state == SetSettingsState.Updating
             ? new Color { R = 255, G = 210, B = 210, A = 255 }
-            : state == 1
+            : state == SetSettingsState.Updated
                 ? Colors.LightGreen
                 : Colors.White;
 
