@@ -119,13 +119,12 @@ public sealed class PrintJobTests : IDisposable
     public async Task StartJob_WhenNoProfileFindsAPrinter_KeepsNoSupportsOfAnEarlierProfile()
     {
         RegistryUtils.PreformAction = PreFormAction.OpenPreform;
-        // Both profiles fit the job, and no Form 3 is online; they are written in the order the
-        // registry lists them, so the one with supports is tried first.
-        RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
-        RegistryUtils.TryAddConfigurationJson("", Guid.NewGuid());
-        var ids = RegistryUtils.ConfigurationJsons.Select(c => c.id).ToList();
-        RegistryUtils.TrySetConfigurationJson(ids[0], Form3Profile("with supports", new SupportData(RaftType.FullRaft, true, 5, false, 1, 0.4, false, false)));
-        RegistryUtils.TrySetConfigurationJson(ids[1], Form3Profile("without supports", null));
+        // Both profiles fit the job, and no Form 3 is online. Mono's registry lists values by the
+        // hash of their names, so the ids are fixed to keep the one with supports first.
+        var ids = new[] { new Guid("00000000-0000-0000-0000-000000000001"), new Guid("00000000-0000-0000-0000-000000000002") };
+        RegistryUtils.TryAddConfigurationJson(Form3Profile("with supports", new SupportData(RaftType.FullRaft, true, 5, false, 1, 0.4, false, false)), ids[0]);
+        RegistryUtils.TryAddConfigurationJson(Form3Profile("without supports", null), ids[1]);
+        Assert.Equal(ids, RegistryUtils.ConfigurationJsons.Select(c => c.id));
 
         await SendJob(("model", Job("Form3", IndicationType.ArchModel, "Grey V4", 1, 16)));
         WaitForOpenedFile();
